@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Adding this component changes no state; both callbacks are empty.
+/// </summary>
+public class MountainConfiguration : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+
+	}
+}

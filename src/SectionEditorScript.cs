@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SectionEditorScript : MonoBehaviour
+{
+    public SkinEditor.editorOptions option;
+
+    public void ClickOption()
+    {
+        SkinEditor.instance.OnClickOption(option);
+    }
+}
