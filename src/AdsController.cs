@@ -19,4 +19,9 @@ public class AdsController : MonoBehaviour
     {
     }
 
+    public bool IsAdReady()
+    {
+        return Advertisement.IsReady("rewardedVideoZone");
+    }
+
 }

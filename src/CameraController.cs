@@ -7,6 +7,7 @@ public class CameraController : MonoBehaviour {
 
 	public float currentPosition;
 	public float cameraSpeed = 1f;
+	public bool cameraEnabled = true;
 
 	// Use this for initialization
 	void Awake () 
@@ -31,6 +32,7 @@ public class CameraController : MonoBehaviour {
 
 		while(true)
 		{
+			if (!cameraEnabled) { yield return null; continue; }
 			// Covers a fraction of the remaining gap each frame, so the camera slows as it closes
 			// in. At 60 fps with speed 1 that is about 1/60 of the gap. Only z changes.
 			float posZ = Mathf.Lerp(transform.position.z, currentPosition, Time.deltaTime * cameraSpeed); 

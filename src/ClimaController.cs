@@ -5,7 +5,7 @@ using System.Collections.Generic;
 [System.Serializable]
 public class ClimaMaterial
 {
-    public ClimaController.climaTypes climaType;
+    public TerrainsManager.climaTypes climaType;
     public Material material;
 }
 
@@ -29,6 +29,11 @@ public class CubeObjectInfo : MonoBehaviour
     public bool hasDetail;
 
     public GameObject obstacle;
+    public GameObject obstacleEffect;
+
+    // World row of the cube, and where a player stands on it.
+    public int z { get { return Mathf.RoundToInt(transform.position.z); } }
+    public Vector3 playerPosition { get { return new Vector3(transform.position.x, CrossyController.instance.baseHeight, transform.position.z); } }
 
     public TrunkPartBehaviour trunkPart;
 
@@ -85,7 +90,7 @@ public class CubeObjectInfo : MonoBehaviour
     public IEnumerator GrowAgain()
     {
 
-        if (initialType == TerrainBuilder.cubeTypes.ground)
+        if (initialType == TerrainBuilder.cubeTypes.grass)
 		{
 			yield return new WaitForSeconds(Random.Range(2f, 2.2f));
 
@@ -182,13 +187,13 @@ public class CubeObjectInfo : MonoBehaviour
             }
 
             if (CrossyController.instance.currentBlockInfo
-                == CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>()
+                == this && CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>() // mended: compared the cube with the component
                 && CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>().attacking == true)
             {
                 return;
             }
              else if (CrossyController.instance.currentBlockInfo
-                == CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>()
+                == this && CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>() // mended: compared the cube with the component
                 && CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>().attacking == true)
             {
                 return;
@@ -213,7 +218,7 @@ public class CubeObjectInfo : MonoBehaviour
 
             // Only a cube that had an obstacle is still ground here, because the others are now
             // holes. It gets a fresh random obstacle or detail.
-            if (cubeType == TerrainBuilder.cubeTypes.ground)
+            if (cubeType == TerrainBuilder.cubeTypes.grass)
             {
                 hasDetail = false;
 
@@ -303,7 +308,7 @@ public class CubeObjectInfo : MonoBehaviour
             }
 
 
-            if (cubeType == TerrainBuilder.cubeTypes.ground)
+            if (cubeType == TerrainBuilder.cubeTypes.grass)
             {
 
                 hasDetail = false;

@@ -93,7 +93,7 @@ public class FinishWindow : WindowBase
     {
 
         // Interactable only when an ad is ready and at least one skin is still unbought.
-        if (AdsManager.instance.IsAdReady())
+        if (AdsController.instance.IsAdReady())
         {
             if (MarketController.instance.HasAllSkinsBought())
             {
@@ -133,8 +133,8 @@ public class FinishWindow : WindowBase
             // and so on; this is checked after the unlock.
             if (MissionsManager.instance.currentMission > 0 && MissionsManager.instance.currentMission % 10 == 0 || MissionsManager.instance.currentMission == 2)
             {
-                if (RateWindow.instance.ShouldShow())
-                    RateWindow.instance.OnShowWindow();
+                if (FinishController.instance.rateGameWidget.MayShow())
+                    FinishController.instance.rateGameWidget.ShowWidget(FinishController.instance.widgetPositions[0]);
             }
 
         }
@@ -170,7 +170,7 @@ public class FinishWindow : WindowBase
 
         MusicManager.instance.PlayMusic(false);
 
-        CameraMovement.instance.cameraEnabled = false;
+        CameraController.instance.cameraEnabled = false;
 
         PauseController.instance.ShowPause(false);
         GameController.instance.gState = GameController.GameState.Finished;

@@ -31,9 +31,21 @@ public class HUDController : MonoBehaviour
     public GameObject explosionUI;
     public GameObject illuminatiUI;
 
+    public OptionsWidget options;
+
     private void Awake()
     {
         instance = this;
+    }
+
+    public void ShowOptions()
+    {
+        options.ShowWidget();
+    }
+
+    public void CloseOptions()
+    {
+        options.CloseWidget();
     }
 
     /// <summary>

@@ -58,10 +58,10 @@ public class HistoryCurrentQuestBehaviour : MonoBehaviour
             string item = string.Empty;
             if (currentData.type == HistoryQuestType.PICK_UP)
             {
-                item = LocalizationManager.GetTranslation(TerrainGenerator.instance.currentWorld.pickUpName);  
+                item = LocalizationManager.GetTranslation(TerrainsManager.instance.GetCurrentTerrainData().pickUpName);  
             } else
             {
-                item = LocalizationManager.GetTranslation(TerrainGenerator.instance.currentWorld.platformName); 
+                item = LocalizationManager.GetTranslation(TerrainsManager.instance.GetCurrentTerrainData().platformName); 
             }
 
             description = description.Replace("*", item);

@@ -26,7 +26,7 @@ public class RowInfo
 	public int direction;
 	public float waterVel;
 	public List<CubeInfo> cubesInfo;
-	public ClimaController.climaTypes climaType;
+	public TerrainsManager.climaTypes climaType;
 }
 
 [System.Serializable]
@@ -41,7 +41,7 @@ public class RowCubeInfo
 	public EstampidaCreator ec;
 	public int obstacleCount;
 	public int emptyCount;
-	public ClimaController.climaTypes climaType;
+	public TerrainsManager.climaTypes climaType;
 	
 	public GameObject river;
 	public GameObject ground;

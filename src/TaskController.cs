@@ -134,7 +134,7 @@ public class TaskController : MonoBehaviour {
 		
 		// quantity is the label text, which reads "0/target" only if ShowMission ran first.
 		string eventName="Task Started:";Dictionary<string,object> moreInfo=new Dictionary<string, object>();
-		moreInfo.Add("terrainType",ClimaController.instance.currentClima.ToString());
+		moreInfo.Add("terrainType",TerrainsManager.instance.currentClima.ToString());
 		moreInfo.Add("quantity",taskLabel.text.ToString());
 		moreInfo.Add("missionType",currentMission.ToString());
 		Analytics.CustomEvent(eventName,moreInfo);
@@ -341,7 +341,7 @@ public class TaskController : MonoBehaviour {
 		// Reselects the skin stored in GameController, replacing the challenge item that was
 		// selected at start.
 		if(inChallengue){
-			if(GameController.instance.currentType==GameType.SkinChallenge){
+			if(GameController.instance.currentType==SpritesType.Normal){
 				MarketController.instance.SelectItemAtUnlock(GameController.instance.selectedSkinInfo);
 			}else{
 				MarketController.instance.SelectEditedItemOnLostChallenge(GameController.instance.selectedEditedSkinInfo);

@@ -67,7 +67,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 	void Start () {
 		CreateCubesBase ();
-		ClimaController.instance.OnStartGame ();
+		TerrainsManager.instance.OnStartGame ();
     }
 
     void Login() {
@@ -142,7 +142,7 @@ public class TerrainBuilder : MonoBehaviour {
 				// The futuristic edge meshes compare against the previous row, so they only apply
 				// once more than three rows exist.
 				if (cubeList.Count > 3) {
-					if (rci.climaType == ClimaController.climaTypes.futuristic) {
+					if (rci.climaType == TerrainsManager.climaTypes.futuristic) {
 						if (cubeList [cubeList.Count - 2].rowType == cubeTypes.water && (rci.rowType == cubeTypes.grass || rci.rowType == cubeTypes.rail)) {
 								
 							for (int i = 0; i < rci.rowCubesList.Count; i++) {
@@ -178,10 +178,10 @@ public class TerrainBuilder : MonoBehaviour {
 				}
 			}
 
-			if (rci.climaType != ClimaController.climaTypes.futuristic)
+			if (rci.climaType != TerrainsManager.climaTypes.futuristic)
 				CreateMountain (lastFarZ, rci.rowType);
 
-			if (rci.climaType == ClimaController.climaTypes.futuristic)
+			if (rci.climaType == TerrainsManager.climaTypes.futuristic)
 				CreateFuturisticBuildings (rci, lastFarZ);
 			
 			CreateBehindTerrain (rci, lastFarZ);
@@ -199,7 +199,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 		string poolName = typeNames.Find (cubeT => cubeT.type == ri.cubesInfo [j].cubeType).poolName;
 		// Futuristic rail rows are built from grass cubes, which then receive building meshes.
-		if (ri.climaType == ClimaController.climaTypes.futuristic && ri.rowType == cubeTypes.rail) {
+		if (ri.climaType == TerrainsManager.climaTypes.futuristic && ri.rowType == cubeTypes.rail) {
 			poolName = "Grass Cube";
 		}
 		PoolItem cube = PoolManager.Spawn (poolName);
@@ -230,6 +230,7 @@ public class TerrainBuilder : MonoBehaviour {
 			cubeInfo.obstacle = obstacle.gameObject;
 
 			obstacle.GetComponentInChildren<TerrainElement> ().SetClima (ri.climaType);
+			TerrainsManager.instance.GetCurrentTerrainData ().AddEffectToBlock (cubeInfo);
 		} else if (cubeInfo.hasDetail) {
 			PoolItem detail = PoolManager.Spawn("detail");
 			detail.trans.parent = cube.trans.GetChild (0);
@@ -244,7 +245,7 @@ public class TerrainBuilder : MonoBehaviour {
 			cube.trans.GetChild (0).GetChild (0).GetComponent<MeshFilter> ().mesh = defaultCubeMesh;
 		}
 
-		if (ri.climaType == ClimaController.climaTypes.futuristic && cubeInfo.cubeType == cubeTypes.rail) {
+		if (ri.climaType == TerrainsManager.climaTypes.futuristic && cubeInfo.cubeType == cubeTypes.rail) {
 			if (i == 0) {
 				cube.trans.GetChild (0).GetChild (0).GetComponent<MeshFilter> ().mesh = leftBuildingMesh;
 			} else if (i == 8) {
@@ -258,7 +259,7 @@ public class TerrainBuilder : MonoBehaviour {
 	}
 
 	public void CreateBehindTerrain(RowCubeInfo rci, int posZ){
-		if (rci.climaType == ClimaController.climaTypes.futuristic) {
+		if (rci.climaType == TerrainsManager.climaTypes.futuristic) {
 			if (rci.rowType == cubeTypes.grass || rci.rowType == cubeTypes.rail) {
 
 				PoolItem behindTerrain = PoolManager.Spawn ("behindBuilding");
@@ -279,7 +280,7 @@ public class TerrainBuilder : MonoBehaviour {
 			}
 		}
 
-		if (rci.climaType == ClimaController.climaTypes.futuristic) {
+		if (rci.climaType == TerrainsManager.climaTypes.futuristic) {
 			if (rci.rowType == cubeTypes.grass || rci.rowType == cubeTypes.rail || rci.rowType == cubeTypes.water) {
 				PoolItem plane = PoolManager.Spawn ("fogPlane");
 				plane.trans.parent = null;
@@ -357,7 +358,7 @@ public class TerrainBuilder : MonoBehaviour {
 		// be in cubeList.
 		cubeList [cubeList.Count - 1].mountainLeft = mountain.gameObject;
 		if (mountain.GetComponent<JurassicTreeComponent> ()) {
-			mountain.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [cubeList.Count - 1].climaType == ClimaController.climaTypes.jurassic);
+			mountain.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [cubeList.Count - 1].climaType == TerrainsManager.climaTypes.jurassic);
 		}
 
 		int position = cubeList.Count - 1;
@@ -393,7 +394,7 @@ public class TerrainBuilder : MonoBehaviour {
 		mountain1.trans.position = new Vector3 (maxRowLength + 2, -3.0f, z);
 		cubeList [position].mountainRight = mountain1.gameObject;
 		if (mountain1.GetComponent<JurassicTreeComponent> ()) {
-			mountain1.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [position].climaType == ClimaController.climaTypes.jurassic);
+			mountain1.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [position].climaType == TerrainsManager.climaTypes.jurassic);
 		}
 
 	}
@@ -432,7 +433,7 @@ public class TerrainBuilder : MonoBehaviour {
 		// Futuristic grass and rail rows become building blocks. A row right after water gets
 		// start meshes, the row right before water is switched to end meshes, and any other gets
 		// middle meshes. The first and last cubes take the left and right variants.
-		if (rci.climaType == ClimaController.climaTypes.futuristic) {
+		if (rci.climaType == TerrainsManager.climaTypes.futuristic) {
 			if (cubeList [cubeList.Count - 2].rowType == cubeTypes.water && (ri.rowType == cubeTypes.grass || ri.rowType == cubeTypes.rail)) {
 					
 				for (int i = 0; i < rci.rowCubesList.Count; i++) {
@@ -467,7 +468,7 @@ public class TerrainBuilder : MonoBehaviour {
 		}
 
 		if (rci.rowType == cubeTypes.rail) {
-			if (rci.climaType == ClimaController.climaTypes.jurassic) {
+			if (rci.climaType == TerrainsManager.climaTypes.jurassic) {
 				// In jurassic climate rail rows carry no vehicles. When the third consecutive rail
 				// row appears, one stampede creator is attached to the middle row of the three.
 				if (rci.rowType == cubeTypes.rail && cubeList [cubeList.Count - 2].rowType == cubeTypes.rail && cubeList [cubeList.Count - 3].rowType == cubeTypes.rail) {
@@ -482,7 +483,7 @@ public class TerrainBuilder : MonoBehaviour {
 				rci.vc = vehicleCreator;
 				vehicleCreator.row = rci;
 
-				if (rci.climaType == ClimaController.climaTypes.futuristic) {
+				if (rci.climaType == TerrainsManager.climaTypes.futuristic) {
 					PoolItem trainRail = PoolManager.Spawn ("trainRail");
 					trainRail.trans.parent = null;
 					trainRail.trans.position = new Vector3 (4.0f, 0.5f, lastFarZ);
@@ -500,7 +501,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 			rci.waterVel = ri.waterVel;
 			// Futuristic water rows get only a trunk creator, no river object.
-			if (rci.climaType != ClimaController.climaTypes.futuristic) {
+			if (rci.climaType != TerrainsManager.climaTypes.futuristic) {
 				PoolItem river = PoolManager.Spawn ("river");
 				rci.river = river.gameObject;
 
@@ -516,14 +517,14 @@ public class TerrainBuilder : MonoBehaviour {
 		}
 		// The 5% catapult roll comes first. When it fails, or in futuristic climate, the enemy
 		// routine runs, and that does nothing unless the last three rows are futuristic grass.
-		if (Random.value < 0.05f && rci.climaType != ClimaController.climaTypes.futuristic) {
+		if (Random.value < 0.05f && rci.climaType != TerrainsManager.climaTypes.futuristic) {
 			CreateCatapult ();
 		}else{
 			CreateFuturisticEnemie ();
 		}
-		if (rci.climaType != ClimaController.climaTypes.futuristic)
+		if (rci.climaType != TerrainsManager.climaTypes.futuristic)
 			CreateMountain (lastFarZ, rci.rowType);
-		if (rci.climaType == ClimaController.climaTypes.futuristic)
+		if (rci.climaType == TerrainsManager.climaTypes.futuristic)
 			CreateFuturisticBuildings (rci, lastFarZ);
 
 		CreateBehindTerrain (rci, lastFarZ);
@@ -562,9 +563,9 @@ public class TerrainBuilder : MonoBehaviour {
 		// More than five rows keeps fil - 1 non-negative. The last three rows must be futuristic
 		// grass, and the enemy goes on the middle one.
 		if (cubeList.Count > 5) {
-			if(cubeList[cubeList.Count - 1].climaType  == ClimaController.climaTypes.futuristic && cubeList[cubeList.Count - 1].rowType == cubeTypes.grass
-			   && cubeList[cubeList.Count - 2].climaType  == ClimaController.climaTypes.futuristic && cubeList[cubeList.Count - 2].rowType == cubeTypes.grass
-			   && cubeList[cubeList.Count - 3].climaType  == ClimaController.climaTypes.futuristic && cubeList[cubeList.Count - 3].rowType == cubeTypes.grass){
+			if(cubeList[cubeList.Count - 1].climaType  == TerrainsManager.climaTypes.futuristic && cubeList[cubeList.Count - 1].rowType == cubeTypes.grass
+			   && cubeList[cubeList.Count - 2].climaType  == TerrainsManager.climaTypes.futuristic && cubeList[cubeList.Count - 2].rowType == cubeTypes.grass
+			   && cubeList[cubeList.Count - 3].climaType  == TerrainsManager.climaTypes.futuristic && cubeList[cubeList.Count - 3].rowType == cubeTypes.grass){
 
 				foreach (CubeObjectInfo obj in cubeList[cubeList.Count - 2].rowCubesList) {
 					int pos = obj.rowIndexInList;
@@ -609,6 +610,7 @@ public class TerrainBuilder : MonoBehaviour {
 		}
 
 		cubeList [0].otherObjects.Clear ();
+		TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffectsForFile (cubeList [0].rowCubesList [0].z));
 
 		foreach (CubeObjectInfo pc in cubeList [0].rowCubesList) {
 
@@ -725,6 +727,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 		// Rivers, mountains and otherObjects are not recycled in the loop above and are left to
 		// RecicleAll.
+		TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffects ());
 		PoolManager.RecicleAll ();
 
 		CreateCubesBase ();
@@ -771,6 +774,7 @@ public class TerrainBuilder : MonoBehaviour {
 			}
 		}
 
+		TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffects ());
 		PoolManager.RecicleAll ();
 		ScoreManager.instance.UpdateDistance (0);
 
@@ -793,7 +797,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 		// Jurassic rails come in runs of exactly three. After one or two rail rows the next row is
 		// forced to rail with no water; after three, rail is barred and water is rolled again.
-		if (ClimaController.instance.currentClima == ClimaController.climaTypes.jurassic && cubeList.Count > 3) {
+		if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.jurassic && cubeList.Count > 3) {
 
 			if (cubeList [cubeList.Count - 1].rowType == cubeTypes.rail) {
 				if (cubeList[cubeList.Count - 2].rowType == cubeTypes.rail) {
@@ -811,7 +815,7 @@ public class TerrainBuilder : MonoBehaviour {
 			}else{
 				railProbability = Random.value < railsDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
 			}
-		} else if (ClimaController.instance.currentClima == ClimaController.climaTypes.futuristic && cubeList.Count > 5) {
+		} else if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.futuristic && cubeList.Count > 5) {
 			railProbability = Random.value < 0.1f ? true : false;
 			waterProbability = false;
 			if (cubeList [cubeList.Count - 1].rowType == cubeTypes.grass) {
@@ -849,7 +853,7 @@ public class TerrainBuilder : MonoBehaviour {
 
 			else if (railProbability) {
 
-				if (ClimaController.instance.currentClima == ClimaController.climaTypes.jurassic) {
+				if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.jurassic) {
 					// A jurassic rail run keeps the previous row's direction, so all three rows
 					// move the same way.
 					dir = (int)beforeDir;
@@ -885,11 +889,11 @@ public class TerrainBuilder : MonoBehaviour {
 		// row is not a river, and only if the next climate differs. climaType is read after this,
 		// so the current row already takes the new climate.
 		if (cubeList.Count > 5 && !TaskController.instance.hasMission) {
-			if (!waterProbability && cubeList [cubeList.Count - 1].rowType == cubeTypes.water && cubeList [cubeList.Count - 2].rowType == cubeTypes.water && ClimaController.instance.currentClima != ClimaController.instance.nextClima) {
+			if (!waterProbability && cubeList [cubeList.Count - 1].rowType == cubeTypes.water && cubeList [cubeList.Count - 2].rowType == cubeTypes.water && TerrainsManager.instance.currentClima != TerrainsManager.instance.nextClima) {
 				
-				ClimaController.instance.OnClimaChange ();
+				TerrainsManager.instance.OnClimaChange ();
 
-				if (ClimaController.instance.currentClima == ClimaController.climaTypes.futuristic) {
+				if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.futuristic) {
 					// Trunk creators on the last three water rows are converted so rivers already
 					// built match the new climate.
 					for (int i = 1; i < 4; i++) {
@@ -917,7 +921,7 @@ public class TerrainBuilder : MonoBehaviour {
 				} else {
 					obstacleProbability = Random.value < treesPercent ? true : false;
 					if (obstacleProbability) {
-						if (rowInfo.climaType == ClimaController.climaTypes.desierto && Random.value < 0.3f) {
+						if (rowInfo.climaType == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
 							obstacleProbability = false;
 						}
 					} else {
@@ -928,7 +932,7 @@ public class TerrainBuilder : MonoBehaviour {
 				}
 			}
 
-			rowInfo.climaType = ClimaController.instance.currentClima;
+			rowInfo.climaType = TerrainsManager.instance.currentClima;
 
 			CubeInfo cubeInfo = new CubeInfo (rowType);
 

@@ -52,6 +52,8 @@ public class TerrainMeshes
     public List<string> vehicleNames;
 
     public string markerID;
+    public string pickUpName;
+    public string platformName;
 
     public AudioClip clip;
 
@@ -69,14 +71,14 @@ public class TerrainMeshes
         return vehicleNames[UnityEngine.Random.Range(0, vehicleNames.Count)];
     }
 
-    public void AddEffectToBlock(Block cube)
+    public void AddEffectToBlock(CubeObjectInfo cube)
     {
-        if (cube.hasObstacle && cube.obstacle.meshFilter != null && cube.obstacle.meshFilter.mesh != null)
+        if (cube.hasObstacle && cube.obstacle.GetComponentInChildren<MeshFilter>() != null && cube.obstacle.GetComponentInChildren<MeshFilter>().mesh != null)
         {
             // Reading MeshFilter.mesh returns the per-renderer copy, which Unity names with an "
             // Instance" suffix. The effect's obstacleMesh name plus that suffix must match it.
             // Only the first match is used.
-            ObstacleEffect effect = obstacleEffects.Find(oe => oe.obstacleMesh.name + " Instance" == cube.obstacle.meshFilter.mesh.name);
+            ObstacleEffect effect = obstacleEffects.Find(oe => oe.obstacleMesh.name + " Instance" == cube.obstacle.GetComponentInChildren<MeshFilter>().mesh.name);
 
             if (effect != null)
             {
@@ -96,7 +98,7 @@ public class TerrainMeshes
         }
     }
 
-    public void RecycleEffectsForCube(Block cube)
+    public void RecycleEffectsForCube(CubeObjectInfo cube)
     {
         foreach (ObstacleEffect effect in obstacleEffects)
         {
@@ -124,9 +126,9 @@ public class ObstacleEffect
     /// <summary>
     /// Blocks with a live effect, so effects can be recycled per row, per block or all at once.
     /// </summary>
-    public List<Block> cubesWithEffect;
+    public List<CubeObjectInfo> cubesWithEffect;
 
-    public void CreateEffectAtCube(Block cube)
+    public void CreateEffectAtCube(CubeObjectInfo cube)
     {
         cubesWithEffect.Add(cube);
 
@@ -146,7 +148,7 @@ public class ObstacleEffect
         // Walks backwards so RemoveAt does not skip the entry after a removed one.
         for (int i = cubesWithEffect.Count - 1; i >= 0; i--)
         {
-            Block cube = cubesWithEffect[i];
+            CubeObjectInfo cube = cubesWithEffect[i];
 
             if (file == -1 || (file != -1 && cube.z == file))
             {
@@ -170,7 +172,7 @@ public class ObstacleEffect
     /// <summary>
     /// Does nothing for a block that is not tracked.
     /// </summary>
-    public void PoolEffect(Block cube)
+    public void PoolEffect(CubeObjectInfo cube)
     {
         if (cubesWithEffect.Contains(cube))
         {
@@ -208,6 +210,7 @@ public class TerrainsManager : MonoBehaviour
     }
 
     public climaTypes currentClima;
+    public climaTypes nextClima;
 
     [SerializeField]
     public List<TerrainMeshes> terrainsMeshes;
@@ -233,6 +236,29 @@ public class TerrainsManager : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    // A run starts in the first clima of the list; each change moves on to the next one.
+    public void OnStartGame()
+    {
+        currentClima = terrainsMeshes[0].clima;
+        SetClimaData();
+    }
+
+    public void OnClimaChange()
+    {
+        currentClima = nextClima;
+        SetClimaData();
+    }
+
+    void SetClimaData()
+    {
+        currentTerrainData = GetCurrentTerrainData();
+        nextClima = terrainsMeshes[(terrainsMeshes.IndexOf(currentTerrainData) + 1) % terrainsMeshes.Count].clima;
+        Camera.main.backgroundColor = currentTerrainData.cameraColor;
+        snowFlakes.SetActive(currentClima == climaTypes.montanaNieve);
+        cookiesFlakes.SetActive(currentClima == climaTypes.candy);
+        MusicManager.instance.PlayMusic(true);
     }
 
     /// <summary>

@@ -20,6 +20,7 @@ public class TriggerObstacle : MonoBehaviour {
 			// Sword hits place the effect one level up; shots place it two levels up.
 			_myPI.trans.position = transform.parent.position;
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().obstacle.GetComponent<PoolItem> ().Recycle();
+			MissionsManager.instance.OnNewObstacleDestroyed();
 		}
 		if (col.tag == "shoot") {
             // The shot's pooled object is the collider's parent. Without a PoolItem there, the
@@ -35,6 +36,7 @@ public class TriggerObstacle : MonoBehaviour {
             _myPI.trans.position = transform.parent.parent.position;
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo>().obstacle.GetComponent<PoolItem>().Recycle();
         
+			MissionsManager.instance.OnNewObstacleDestroyed();
         }
         if (col.tag == "EnemieShoot")
         {

@@ -23,7 +23,7 @@ public class TrunkBehaviour : MonoBehaviour {
             // Pooled parts keep old state. The index is reset, and the mesh hidden by ExplodeTrunk
             // is shown again, except in futuristic rows, where an exploded car is recycled whole.
             part.rowIndex = -1;
-            if(creator.row.climaType != ClimaController.climaTypes.futuristic)
+            if(creator.row.climaType != TerrainsManager.climaTypes.futuristic)
             part.transform.GetChild(0).GetComponent<Renderer>().enabled = true;
             part.exploded = false;
         }

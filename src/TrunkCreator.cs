@@ -30,7 +30,7 @@ public class TrunkCreator : MonoBehaviour
         }
         trunksActive = new List<TrunkBehaviour>();
         vel = velr; 
-        if(rci.climaType == ClimaController.climaTypes.futuristic)
+        if(rci.climaType == TerrainsManager.climaTypes.futuristic)
         {
             // Futuristic rows run 1.3 times faster, the same factor that ConvertToFuturistic
             // applies.
@@ -78,7 +78,7 @@ public class TrunkCreator : MonoBehaviour
     /// </summary>
     public void Frezee()
     {
-        if (row.climaType != ClimaController.climaTypes.futuristic)
+        if (row.climaType != TerrainsManager.climaTypes.futuristic)
         {
             frozen = true;
             DoFrezee(true);
@@ -86,7 +86,7 @@ public class TrunkCreator : MonoBehaviour
     }
     public void UnFrezee()
     {
-        if (row.climaType != ClimaController.climaTypes.futuristic)
+        if (row.climaType != TerrainsManager.climaTypes.futuristic)
         {
             frozen = false;
             DoFrezee(false);
@@ -128,7 +128,7 @@ public class TrunkCreator : MonoBehaviour
     public void ConvertToFuturistic()
     {
         simulationDistance = 0;
-        row.climaType = ClimaController.climaTypes.futuristic;
+        row.climaType = TerrainsManager.climaTypes.futuristic;
         if(row.river != null)
         {
             PoolItem _fog = PoolManager.Spawn("fogPlane");
@@ -169,7 +169,7 @@ public class TrunkCreator : MonoBehaviour
         {
             // The upper bound is exclusive, giving 0 to 2, so both arrays need at least 3 entries.
             currentNext = Random.Range(0, 3);
-            if (row.climaType != ClimaController.climaTypes.futuristic)
+            if (row.climaType != TerrainsManager.climaTypes.futuristic)
             {
                 trunk = trunks[currentNext];
             }
@@ -181,7 +181,7 @@ public class TrunkCreator : MonoBehaviour
         else
         {
             currentNext = next; 
-            if (row.climaType != ClimaController.climaTypes.futuristic)
+            if (row.climaType != TerrainsManager.climaTypes.futuristic)
             {
                 trunk = trunks[next];
             }
@@ -212,10 +212,10 @@ public class TrunkCreator : MonoBehaviour
         }
         // Jurassic logs are 0.9 deep and other non-futuristic logs 0.75. Cars are not scaled;
         // their model is turned to face the row direction instead.
-        if (row.climaType == ClimaController.climaTypes.jurassic)
+        if (row.climaType == TerrainsManager.climaTypes.jurassic)
         {
             _myPI.GetComponent<TrunkBehaviour>().SetSize(0.9f);
-        }else if(row.climaType != ClimaController.climaTypes.futuristic)
+        }else if(row.climaType != TerrainsManager.climaTypes.futuristic)
         {
             _myPI.GetComponent<TrunkBehaviour>().SetSize(0.75f);
         }

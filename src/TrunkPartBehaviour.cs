@@ -91,7 +91,7 @@ public class TrunkPartBehaviour : MonoBehaviour {
         // In other themes the part is only hidden and the log keeps moving. A futuristic car is
         // recycled and removed from the list.
         exploded = true; 
-        if(parentBehaviour.tCreator.row.climaType != ClimaController.climaTypes.futuristic)
+        if(parentBehaviour.tCreator.row.climaType != TerrainsManager.climaTypes.futuristic)
         transform.GetChild(0).GetComponent<Renderer>().enabled = false;
         else
         {

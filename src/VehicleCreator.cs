@@ -24,7 +24,7 @@ public class VehicleCreator : MonoBehaviour {
 		// Float Range includes both ends. The futuristic branch overrides this with 20.
 		vel = Random.Range (2f, 4.5f);
 
-		if (row.climaType != ClimaController.climaTypes.futuristic) {
+		if (row.climaType != TerrainsManager.climaTypes.futuristic) {
 			createInterval = Random.Range (1f, 3f);
 			CreateSomeWagons ();
 		} else {
@@ -62,7 +62,7 @@ public class VehicleCreator : MonoBehaviour {
 
 		}
 
-		if (row.climaType != ClimaController.climaTypes.futuristic) {
+		if (row.climaType != TerrainsManager.climaTypes.futuristic) {
 			createTimer += Time.deltaTime;
 
 			// The timer resets to 0, so any overshoot past the interval is dropped. Later
@@ -120,7 +120,7 @@ public class VehicleCreator : MonoBehaviour {
 			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 		}
 
-		if (row.climaType == ClimaController.climaTypes.infierno) {
+		if (row.climaType == TerrainsManager.climaTypes.infierno) {
 
 			temp.GetComponent<WagonBehaviour> ().SetHalloween ();
 
@@ -138,7 +138,7 @@ public class VehicleCreator : MonoBehaviour {
 
 			} else {
 
-				if (row.climaType == ClimaController.climaTypes.candy) {
+				if (row.climaType == TerrainsManager.climaTypes.candy) {
 
 					if (Random.value > 0.5f) {
 
@@ -157,7 +157,7 @@ public class VehicleCreator : MonoBehaviour {
 		}
 
 		// Infierno wagons keep their SetHalloween look.
-		if (row.climaType != ClimaController.climaTypes.infierno) {
+		if (row.climaType != TerrainsManager.climaTypes.infierno) {
 
 			temp.GetComponent<WagonBehaviour> ().SetNormal ();
 
@@ -251,7 +251,7 @@ public class VehicleCreator : MonoBehaviour {
 			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 		}
 
-		if (row.climaType == ClimaController.climaTypes.infierno) {
+		if (row.climaType == TerrainsManager.climaTypes.infierno) {
 
 			temp.GetComponent<WagonBehaviour> ().SetHalloween ();
 
@@ -270,7 +270,7 @@ public class VehicleCreator : MonoBehaviour {
 
 			} else {
 
-				if (row.climaType == ClimaController.climaTypes.candy) {
+				if (row.climaType == TerrainsManager.climaTypes.candy) {
 
 					if (Random.value > 0.5f) {
 
@@ -288,7 +288,7 @@ public class VehicleCreator : MonoBehaviour {
 
 		}
 
-		if (row.climaType != ClimaController.climaTypes.infierno) {
+		if (row.climaType != TerrainsManager.climaTypes.infierno) {
 
 			temp.GetComponent<WagonBehaviour> ().SetNormal ();
 

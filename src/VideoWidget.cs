@@ -96,7 +96,7 @@ public class VideoWidget : WidgetBehaviour {
 	public void ShowVideo(){
 
 		// If the type differs or the zone isn't ready, nothing is shown and no callback runs.
-		if ( FinishController.instance.curVideoType == FinishController.VideoType.NoYandex ) {
+		if ( FinishController.instance.curVideoType == FinishController.videoType.unity ) {
 			if (Advertisement.IsReady ("rewardedVideoZone")) {
 				var options = new ShowOptions { resultCallback = HandleShowResult };
 				Advertisement.Show ("rewardedVideoZone", options);

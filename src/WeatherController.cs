@@ -31,4 +31,20 @@ public class WeatherController : MonoBehaviour
         // Readers can use instance from Start onward; if several exist, the last Awake wins.
         instance = this;
     }
+
+    /// <summary>
+    /// Each run is day or night at even odds. Night keeps only the front light and gives the
+    /// details their night shader.
+    /// </summary>
+    public void OnStartGame()
+    {
+        weatherType = Random.value < 0.5f ? weatherTypes.day : weatherTypes.night;
+        sideLight.enabled = weatherType == weatherTypes.day;
+
+        Shader shader = weatherType == weatherTypes.day ? dayDetailsShader : nightDetailsShader;
+        foreach (Material m in new Material[] { detailsMaterialGreenMountain, detailsMaterialDesert, detailsMaterialSnowMountain, detailsMaterialInferno, detailsMaterialJurassic, detailsMaterialCandy, detailsMaterialFuture })
+        {
+            m.shader = shader;
+        }
+    }
 }

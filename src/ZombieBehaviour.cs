@@ -170,11 +170,11 @@ public class ZombieBehaviour : MonoBehaviour {
 			{
 				wishDirection = CrossyDirectionController.SwipeDirection.Left;
 			}
-			else if(targetDir.y < 0) //up
+			else if(targetDir.z > 0) //up (mended: was y < 0; y is the height, z the rows)
 			{
 				wishDirection = CrossyDirectionController.SwipeDirection.Up;
 			}
-			else if(targetDir.y > 0) //down
+			else if(targetDir.z < 0) //down
 			{
 				wishDirection = CrossyDirectionController.SwipeDirection.Down;
 			}
@@ -550,7 +550,7 @@ public class ZombieBehaviour : MonoBehaviour {
 			if(cube.cubeType == TerrainBuilder.cubeTypes.hole)
 				return false;
 			
-			if(cube.cubeType == TerrainBuilder.cubeTypes.stone)
+			if(cube.cubeType == TerrainBuilder.cubeTypes.grass)
 			{
 				if(cube.hasObstacle)
 					return false;

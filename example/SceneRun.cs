@@ -1,0 +1,6 @@
+public static partial class Scene
+{
+	static void BuildRun ()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CharacterInformation : MonoBehaviour {
+
+	public AnimationCurve jumpCurve;
+	public bool hasAnim;
+
+}

@@ -1,0 +1,1 @@
+public enum DieType { Other, Vehicle, Water, Hole }

@@ -1,0 +1,1 @@
+public enum GameType { Normal, Challenge, SkinChallenge, QuestChallenge, OnlineChallenge }

@@ -1,0 +1,1 @@
+public enum PickUpType { QUEST_ITEM }

@@ -1,0 +1,7 @@
+public static class VariablesGenerales {
+
+	public static GameType gameType;
+	public static int skinChallengeID;
+	public static int watchedVideos;
+
+}
