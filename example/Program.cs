@@ -13,15 +13,12 @@ public static class Program
 		Console.WriteLine ("Commands: up, down, left, right, wait SECONDS, click NAME, host EVENT, look, buttons, quit");
 		Scene.Look (Console.Out);
 		string line;
-		while ((line = Console.ReadLine ()) != null) {
+		while ((line = Console.ReadLine ()) != null && line.Trim () != "quit") {
 			string[] words = line.Trim ().Split (' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				continue;
 			string rest = words.Length > 1 ? words [1] : "";
 			switch (words [0]) {
-			case "quit":
-				PlayerPrefs.Save ();
-				return;
 			case "up": case "down": case "left": case "right":
 				Scene.Hop (words [0]);
 				break;
@@ -47,5 +44,6 @@ public static class Program
 			}
 			Scene.Look (Console.Out);
 		}
+		PlayerPrefs.Save ();
 	}
 }

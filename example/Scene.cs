@@ -60,11 +60,14 @@ public static partial class Scene
 		return true;
 	}
 
-	/// <summary>A swipe on the screen, as the player's finger makes it, then the hop's time.</summary>
+	/// <summary>
+	/// What the player's finger does, then the hop's time: a short press hops up; a drag goes along
+	/// its longer axis (CrossyDirectionController reads both).
+	/// </summary>
 	public static void Hop (string direction)
 	{
 		Vector3 start = new Vector3 (Screen.width / 2, Screen.height / 2, 0);
-		Vector3 delta = direction == "up" ? Vector3.up : direction == "down" ? Vector3.down : direction == "left" ? Vector3.left : Vector3.right;
+		Vector3 delta = direction == "down" ? Vector3.down : direction == "left" ? Vector3.left : direction == "right" ? Vector3.right : Vector3.zero;
 		Input.SetMousePosition (start);
 		Input.SetMouseButton (0, true);
 		Engine.Frame ();

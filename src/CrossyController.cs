@@ -322,7 +322,7 @@ public class CrossyController : MonoBehaviour {
 	}
 
 	void OnTriggerEnter (Collider col) {
-		if (col.tag != "vehicle" || onCatapult || mState == CrossyControllerState.Dead || GameController.instance.gState != GameController.GameState.Playing)
+		if (col.tag != "vehicle" || onCatapult || scaring || mState == CrossyControllerState.Dead || GameController.instance.gState != GameController.GameState.Playing)
 			return;
 
 		// The wagon carrying the leprechaun gives his skin to the one it runs over.

@@ -16,6 +16,7 @@ public class FailedSkinChallengeQuestBanner : BannerBase
 
     public void ClickResetyQuest ()
     {
+        FinishController.instance.OnRestart();
     }
 
 

@@ -11,10 +11,10 @@ public class FindingOpponentBanner : BannerBase {
 	public override void OnShow (VerticalLayoutGroup vlg)
 	{
 		button.SetActive (false);
+		base.OnShow (vlg);
 
 		MusicManager.instance.StopAllCoroutines ();
 		StartCoroutine (MusicManager.instance.DoFadeToFinding (false));
-		base.OnShow (vlg);
 	}
 
 	public void EnableButton ()

@@ -45,6 +45,15 @@ public class ForcedVideoAdsController : MonoBehaviour
 
     public void ShowAd()
     {
+        // A forced video plays when the roll falls under curPercent; each play without one raises it by 10.
+        if (Random.Range(0, 100) < curPercent && UnityEngine.Advertisements.Advertisement.IsReady("video"))
+        {
+            forcedVideoCount++;
+            UnityEngine.Advertisements.Advertisement.Show("video", new UnityEngine.Advertisements.ShowOptions());
+            OnVideoShown();
+        }
+        else curPercent = Mathf.Clamp(curPercent + 10, 0, 100);
+        PlayerPrefs.SetInt("adPercent", curPercent);
     }
 
 }

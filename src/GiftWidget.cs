@@ -17,6 +17,7 @@ public class GiftWidget : WidgetBehaviour
     private void Awake()
     {
         instance = this;
+        LoadCurrentGiftID(); // mend: nothing loaded the saved gift id, so each session started the gift times over
     }
 
     public override void CloseWidget()
@@ -43,6 +44,7 @@ public class GiftWidget : WidgetBehaviour
 
     public override void ShowWidget(WidgetPosition wPosition)
     {
+        NGUITools.SetActive(giftPanel, true); // mend: CloseWidget hides the panel and nothing showed it again
         base.ShowWidget(wPosition);
         ConfigWindow();
     }

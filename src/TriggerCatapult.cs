@@ -44,9 +44,9 @@ public class TriggerCatapult : MonoBehaviour
             {
                 col.GetComponent<PoolItem>().Recycle();
             }
-            // Blows up the cube three levels above this trigger and its neighbours, and leaves
-            // cube1 and cube2 flagged.
-            Explode(transform.parent.parent.parent.GetComponent<CubeObjectInfo>());
+            // Blows up cube1 (the catapult hangs right under it, so three levels up is no cube;
+            // mended) and its neighbours.
+            Explode(cube1);
         }
     }
     /// <summary>

@@ -73,6 +73,9 @@ public class VideoWidget : WidgetBehaviour {
 
 	public override void ShowWidget (WidgetPosition wPosition)
 	{
+		// mend: a watched video left the widget without its button (and seen) at the next finish
+		videoSeen = false;
+		NGUITools.SetActive (videoButton, true); NGUITools.SetActive (text.gameObject, true); NGUITools.SetActive (rewardParent, false);
 		ConfigWidget ();
 		base.ShowWidget (wPosition);
 	}

@@ -61,7 +61,7 @@ namespace UnityEngine
 			Physics.ResetContacts();
 			Application.ResetState();
 			Screen.SetResolution(1080, 1920, true);
-			Social.ResetState();
+			Social.localUser.SignOut();
 			Gizmos.Drawn.Clear();
 			OnReset?.Invoke();
 		}

@@ -1,4 +1,4 @@
-// Stands in for the engine's services: Time, Debug, Application, PlayerPrefs, Input, Screen, SystemInfo, Social, WWW/WWWForm, JsonUtility, Gizmos and the script attributes.
+// Stands in for the engine's services: Time, Debug, Application, PlayerPrefs, Input, Screen, Social, WWW/WWWForm, JsonUtility, Gizmos and the script attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -202,25 +202,15 @@ namespace UnityEngine
 		public static T FromJson<T>(string json) => System.Text.Json.JsonSerializer.Deserialize<T>(json, options);
 	}
 
-	// The platform's social sign-in: signed out unless a test signs in.
+	// The platform's social sign-in: signed out unless a test lets it sign in (Social.localUser.WillSignIn).
 	public static class Social
 	{
 		public static readonly LocalUser localUser = new LocalUser();
-		public static readonly List<(string id, double progress)> ReportedProgress = new List<(string, double)>();
-		internal static void ResetState() { ReportedProgress.Clear(); localUser.SignOut(); }
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-		{
-			ReportedProgress.Add((achievementID, progress));
-			callback?.Invoke(localUser.authenticated);
-		}
 	}
 
 	public class LocalUser
 	{
 		public bool authenticated { get; private set; }
-		public string userName => authenticated ? "Player" : "";
-		public string id => authenticated ? "local-1" : "0";
-		// A test sets this to let the next Authenticate sign in.
 		public bool WillSignIn;
 		internal void SignOut() { authenticated = WillSignIn = false; }
 		public void Authenticate(Action<bool> callback)

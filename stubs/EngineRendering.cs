@@ -105,12 +105,12 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 		bool own;
-		// The first read of mesh gives this filter its own copy, as the engine does.
+		// The first read of mesh gives this filter its own copy, named with " Instance", as the engine does.
 		public Mesh mesh
 		{
 			get
 			{
-				if (!own && sharedMesh != null) { sharedMesh = (Mesh)sharedMesh.CloneAsset(); own = true; }
+				if (!own && sharedMesh != null) { sharedMesh = (Mesh)sharedMesh.CloneAsset(); sharedMesh.name += " Instance"; own = true; }
 				return sharedMesh;
 			}
 			set { sharedMesh = value; own = true; }
