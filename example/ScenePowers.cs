@@ -41,8 +41,9 @@ public static partial class Scene
 		Make ("rock", RunPool ("meteorito").transform).AddComponent<MeteoritoBehaviour> ();
 		GameObject shot = RunPool ("FuturisticShoot");
 		shot.tag = "EnemieShoot";
-		shot.AddComponent<BoxCollider> ().isTrigger = true;
-		shot.GetComponent<BoxCollider> ().size = Vector3.one * 0.3f;
+		BoxCollider shotBox = shot.AddComponent<BoxCollider> ();
+		shotBox.isTrigger = true;
+		shotBox.size = Vector3.one * 0.3f;
 		shot.AddComponent<FuturisticShoot> ();
 		Make ("bolt", shot.transform);
 		Make ("glow", shot.transform);

@@ -89,7 +89,7 @@ public static partial class Scene
 				fallRiverEffectName = "splash", fallRiverClipName = "water", vehicleNames = new List<string> { "Wagon" },
 				markerID = clima.ToString (), pickUpName = clima == TerrainsManager.climaTypes.candy ? "candies" : "mushrooms",
 				platformName = clima == TerrainsManager.climaTypes.futuristic ? "hover cars" : "logs",
-				clip = RunSound (clima + " music"), obstacleEffects = new List<ObstacleEffect> (),
+				clip = RunSound (clima + " music"), obstacleEffects = RunObstacleEffects (clima),
 				cameraColor = new Color (i / 7f, 0.6f, 1 - i / 7f)
 			});
 		}
@@ -133,6 +133,7 @@ public static partial class Scene
 		tree.AddComponent<BoxCollider> ().isTrigger = true;
 		RunModel (RunPool ("detail"), "flowers");
 		RunPool ("splash").AddComponent<ParticleSystem> ();
+		RunPool ("fire").AddComponent<ParticleSystem> ();
 
 		GameObject river = RunPool ("river");
 		river.AddComponent<MeshRenderer> ().sharedMaterial = RunMaterial ("river");
@@ -209,6 +210,15 @@ public static partial class Scene
 		Material m = new Material (Shader.Find ("Diffuse"));
 		m.name = name;
 		return m;
+	}
+
+	/// <summary>Hell's trees burn: the effect goes on obstacles whose mesh is named "tree".</summary>
+	static List<ObstacleEffect> RunObstacleEffects (TerrainsManager.climaTypes clima)
+	{
+		List<ObstacleEffect> effects = new List<ObstacleEffect> ();
+		if (clima == TerrainsManager.climaTypes.infierno)
+			effects.Add (new ObstacleEffect { effectPoolName = "fire", obstacleMesh = RunMesh ("tree"), position = Vector3.up, cubesWithEffect = new List<CubeObjectInfo> () });
+		return effects;
 	}
 
 	static Mesh RunMesh (string name)

@@ -113,7 +113,7 @@ namespace UnityEngine
 				if (!own && sharedMesh != null) { sharedMesh = (Mesh)sharedMesh.CloneAsset(); sharedMesh.name += " Instance"; own = true; }
 				return sharedMesh;
 			}
-			set { sharedMesh = value; own = true; }
+			set { sharedMesh = value; own = false; }
 		}
 		internal override void AfterClone() { own = false; }
 	}
