@@ -198,6 +198,7 @@ public class FinishTests
 		} else
 			Die ();
 		Assert.Equal (won, item.unlocked);
+		Assert.Equal (won ? 1 : 0, PlayerPrefs.GetInt ("skin" + item.id));
 		Assert.Same (won ? item : worn, MarketController.instance.selectedItem);
 		Assert.Empty (Engine.Errors);
 	}

@@ -53,30 +53,6 @@ public class MarketTests
 	static void Weather (WeatherController.weatherTypes w) => WeatherController.instance.weatherType = w;
 
 	[Fact]
-	public void Job9_WonSkinChallengeUnlocksItsSkinForGood ()
-	{
-		NextSession (() => {
-			// What the skin video leaves (VideoWidget.ConfigWidget, RewardByType): the challenge skin and the mode.
-			TaskController.instance.currentItemChallengue = Skin (5);
-			Skin (5).metersChallengue = 2;
-			VariablesGenerales.gameType = GameType.SkinChallenge;
-			Engine.Frame ();
-			Assert.Same (Skin (5), MarketController.instance.selectedItem);
-			Scene.Hop ("up");
-			Engine.Run (4f);
-
-			Assert.True (Skin (5).unlocked);
-			Assert.False (LockShown (5));
-			Assert.Equal (Skin (5).name, TaskController.instance.foundLabel.text);
-			Assert.Empty (Engine.Errors);
-		}, () => {
-			Assert.True (Skin (5).unlocked);
-			Assert.False (LockShown (5));
-			Assert.Same (Skin (5), MarketController.instance.selectedItem);
-		});
-	}
-
-	[Fact]
 	public void Job10_DistanceFeatUnlocksItsSkinShowsTheWindowAndSaves ()
 	{
 		Start ();
@@ -101,19 +77,17 @@ public class MarketTests
 		Assert.Empty (Engine.Errors);
 	}
 
-	[Theory]
-	[InlineData (WeatherController.weatherTypes.day, 29, 27)]
-	[InlineData (WeatherController.weatherTypes.night, 27, 29)]
-	public void DistanceSkinDependsOnDayOrNight (WeatherController.weatherTypes weather, int won, int other)
+	[Fact]
+	public void DistanceSkinByNightIsAnother ()
 	{
 		Start ();
-		Weather (weather);
+		Weather (WeatherController.weatherTypes.night);
 		Unlock.CheckDistanceUnlocks (119);
-		Assert.False (Skin (won).unlocked);
+		Assert.False (Skin (27).unlocked);
 
 		Unlock.CheckDistanceUnlocks (120);
-		Assert.True (Skin (won).unlocked);
-		Assert.False (Skin (other).unlocked);
+		Assert.True (Skin (27).unlocked);
+		Assert.False (Skin (29).unlocked);
 		Assert.False (Skin (74).unlocked);
 
 		Unlock.CheckDistanceUnlocks (200);

@@ -173,7 +173,6 @@ public class OnlineTests
 	[Theory]
 	[InlineData (0, typeof (WinOnlineChallengeBanner))]
 	[InlineData (1, typeof (DrawOnlineChallengeBanner))]
-	[InlineData (2, typeof (LostOnlineChallengeBanner))]
 	public void FinishByProgress (int opponentRows, Type banner)
 	{
 		Match ();

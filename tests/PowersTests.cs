@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static RunTests;
 
 public class PowersTests
 {
@@ -61,18 +62,15 @@ public class PowersTests
 		return tree.gameObject;
 	}
 
-	/// <summary>A catapult on the cube and the one after it, placed as the terrain places one.</summary>
-	static GameObject Catapult (CubeObjectInfo cube1)
+	/// <summary>The terrain's catapult roll on its last two rows, until it places one; the catapult's first cube.</summary>
+	static CubeObjectInfo Catapult ()
 	{
-		GameObject catapult = PoolManager.Spawn ("Catapult").gameObject;
-		catapult.transform.parent = cube1.transform;
-		catapult.transform.localPosition = Terrain.catapultPrefab.transform.localPosition;
-		TriggerCatapult trigger = catapult.transform.GetChild (0).GetComponent<TriggerCatapult> ();
-		trigger.cube1 = cube1;
-		trigger.cube2 = Cube (cube1.z + 1, cube1.rowIndexInList);
-		cube1.hasObstacle = trigger.cube2.hasObstacle = true;
-		cube1.obstacle = catapult;
-		return catapult;
+		CubeObjectInfo cube1 = null;
+		for (int i = 0; i < 20 && cube1 == null; i++) {
+			Terrain.CreateCatapult ();
+			cube1 = Terrain.cubeList [Terrain.cubeList.Count - 2].rowCubesList.FirstOrDefault (c => c.obstacle != null && c.obstacle.GetComponentInChildren<TriggerCatapult> () != null);
+		}
+		return cube1;
 	}
 
 	static T Walker<T> (string pool, CubeObjectInfo cube) where T : ZombieBehaviour
@@ -82,13 +80,6 @@ public class PowersTests
 		w.target = Player.transform;
 		w.Init (cube);
 		return w;
-	}
-
-	static bool RunUntil (System.Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 60 && !done (); i++)
-			Engine.Frame ();
-		return done ();
 	}
 
 	static bool IsHole (CubeObjectInfo cube) => cube.cubeType == TerrainBuilder.cubeTypes.hole;
@@ -205,10 +196,11 @@ public class PowersTests
 	[Fact]
 	public void ACatapultStaysUnderABlastWhileThePlayerFliesOnIt ()
 	{
-		Start ();
-		CubeObjectInfo cube1 = Cube (Z + 1, 4);
-		GameObject catapult = Catapult (cube1);
-
+		Start (rows: 9);
+		CubeObjectInfo cube1 = Catapult ();
+		GameObject catapult = cube1.obstacle;
+		for (int i = 0; i < 8 && Player.currentBlockInfo.rowIndexInList != cube1.rowIndexInList; i++)
+			Scene.Hop (Player.currentBlockInfo.rowIndexInList < cube1.rowIndexInList ? "right" : "left");
 		Scene.Hop ("up");
 		Assert.True (Player.onCatapult);
 		cube1.OnCreeperExploded ();
@@ -223,13 +215,16 @@ public class PowersTests
 	[Fact]
 	public void ATurretShotBlowsUpACatapultAndTheCubesAroundIt ()
 	{
-		Start ();
-		CubeObjectInfo cube1 = Cube (Z + 3, 4), turretCube = Cube (Z + 5, 4);
-		GameObject catapult = Catapult (cube1);
+		Start (rows: 12);
+		CubeObjectInfo cube1 = Catapult ();
+		GameObject catapult = cube1.obstacle;
+		Scene.Hop ("up");
+		int x = cube1.rowIndexInList;
+		CubeObjectInfo turretCube = Cube (Z + 5, x);
 		PoolManager.Spawn ("FuturisticEnemie", turretCube.transform.position).GetComponent<FuturisticEnemieBehaviour> ().Initialize (turretCube);
 		Assert.True (RunUntil (() => !catapult.activeSelf, 3));
-		Assert.False (cube1.hasObstacle || Cube (Z + 4, 4).hasObstacle || IsHole (cube1));
-		Assert.True (IsHole (Cube (Z + 2, 4)) && IsHole (Cube (Z + 3, 3)));
+		Assert.False (cube1.hasObstacle || Cube (Z + 4, x).hasObstacle || IsHole (cube1));
+		Assert.True (IsHole (Cube (Z + 2, x)) && IsHole (Cube (Z + 3, x - 1)));
 		Assert.Empty (Engine.Errors);
 	}
 

@@ -34,7 +34,7 @@ public class RunTests
 		}
 	}
 
-	static bool RunUntil (System.Func<bool> done, float seconds)
+	internal static bool RunUntil (System.Func<bool> done, float seconds)
 	{
 		for (int i = 0; i < seconds * 60 && !done (); i++)
 			Engine.Frame ();

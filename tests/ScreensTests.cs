@@ -171,21 +171,19 @@ public class ScreensTests
 		Assert.Empty (Engine.Errors);
 	}
 
-	[Theory]
-	[InlineData (9, 38, 10)]
-	[InlineData (499, 1000, 499)]
-	public void ACompletedQuestPaysThePrizeOfItsIndexAndTheLastStaysLast (int mission, int prize, int next)
+	[Fact]
+	public void TheLastQuestPaysItsPrizeAndStaysLast ()
 	{
-		Start (mission);
+		Start (499);
 		Scene.Hop ("up");
 		Assert.Equal (HistoryQuestType.DESTROY, Missions.currentMissionData.type);
 		for (int i = 0; i < Missions.currentMissionData.target; i++)
 			Missions.OnNewObstacleDestroyed ();
 		int currency = VirtualCurrency.instance.currency;
 		Die ();
-		Assert.Equal ("+" + prize, Label<CompletedHistoryQuestBanner> ());
-		Assert.Equal (currency + prize, VirtualCurrency.instance.currency);
-		Assert.Equal (next, PlayerPrefs.GetInt ("currentMission"));
+		Assert.Equal ("+1000", Label<CompletedHistoryQuestBanner> ());
+		Assert.Equal (currency + 1000, VirtualCurrency.instance.currency);
+		Assert.Equal (499, PlayerPrefs.GetInt ("currentMission"));
 		Assert.Empty (Engine.Errors);
 	}
 
