@@ -26,7 +26,7 @@ public static class Program
 				Engine.Run (float.Parse (rest, CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Console.WriteLine (Scene.Click (rest) ? "clicked " + rest : "no button " + rest);
+				Console.WriteLine (!Scene.Buttons.ContainsKey (rest) ? "no button " + rest : Scene.Click (rest) ? "clicked " + rest : rest + " is not shown");
 				Engine.Run (0.5f);
 				break;
 			case "host":

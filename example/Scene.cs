@@ -41,13 +41,23 @@ public static partial class Scene
 			l (o);
 	}
 
+	/// <summary>True when the button is pressed: false when there is none or its press helper finds it not shown.</summary>
 	public static bool Click (string name)
 	{
 		Action a;
 		if (!Buttons.TryGetValue (name, out a))
 			return false;
+		pressed = true;
 		a ();
-		return true;
+		return pressed;
+	}
+
+	static bool pressed;
+
+	/// <summary>A press helper's check of its button: a button not shown is not pressed, and Click says so.</summary>
+	static bool Shown (bool shown)
+	{
+		return pressed = shown;
 	}
 
 	public static bool HostEvent (string text)

@@ -260,7 +260,7 @@ public static partial class Scene
 		Buttons [name] = () => {
 			WidgetBehaviour widget = button.GetComponentInParent<WidgetBehaviour> ();
 			Collider collider = button.GetComponent<Collider> ();
-			if (button.activeInHierarchy && (widget == null || Mathf.Abs (widget.transform.localPosition.x) < 1000) && (collider == null || collider.enabled))
+			if (Shown (button.activeInHierarchy && (widget == null || Mathf.Abs (widget.transform.localPosition.x) < 1000) && (collider == null || collider.enabled)))
 				click ();
 		};
 		return button;

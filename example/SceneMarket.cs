@@ -90,7 +90,7 @@ public static partial class Scene
 		unlock.skinParent = Make ("SkinPreview", unlockWindow.transform).transform;
 		unlock.skinLabel = MarketLabel ("SkinName", unlockWindow.transform, "");
 		Buttons ["close-unlock"] = () => {
-			if (windowAnimation.IsPlaying ("openUnlock"))
+			if (Shown (windowAnimation.IsPlaying ("openUnlock")))
 				unlock.CloseUnlockWindow ();
 		};
 
@@ -271,7 +271,7 @@ public static partial class Scene
 	static void MarketPress (GameObject button, Action handler)
 	{
 		Button b = button.GetComponent<Button> ();
-		if (button.activeInHierarchy && (b == null || b.interactable))
+		if (Shown (button.activeInHierarchy && (b == null || b.interactable)))
 			handler ();
 	}
 

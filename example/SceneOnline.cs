@@ -102,7 +102,10 @@ public static partial class Scene
 		for (int i = 0; i < onlineEmojis.Length; i++) {
 			int id = i;
 			emojis.emojis.Add (new Emoji { id = i, emojiSprite = OnlineSprite (onlineEmojis [i]), sounds = new[] { RunSound (onlineEmojis [i]) } });
-			ScreensButton ("emoji-" + (i + 1), emojis.emojisBar, () => emojis.OnClickSendEmoji (id));
+			ScreensButton ("emoji-" + (i + 1), emojis.emojisBar, () => {
+				if (Shown (emojis.opened))
+					emojis.OnClickSendEmoji (id);
+			});
 		}
 		ScreensButton ("emojis", emojis.emojisPanel.transform, emojis.OnClickBar);
 		ScreensButton ("emojis-switch", settings.transform, emojis.ChangeEmojisState);

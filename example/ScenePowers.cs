@@ -16,7 +16,7 @@ public static partial class Scene
 		powers.powerButton = Make ("PowerButton", HUDController.instance.transform);
 		powers.powerButton.SetActive (false);
 		Buttons ["power"] = () => {
-			if (powers.powerButton.activeInHierarchy)
+			if (Shown (powers.powerButton.activeInHierarchy))
 				powers.OnClickPowerButton ();
 		};
 

@@ -154,7 +154,7 @@ public static partial class Scene
 		Button b = Make (name, parent).AddComponent<Button> ();
 		b.onClick.AddListener (handler);
 		Buttons [name] = () => {
-			if (b.gameObject.activeInHierarchy && b.interactable)
+			if (Shown (b.gameObject.activeInHierarchy && b.interactable))
 				b.onClick.Invoke ();
 		};
 		return b;

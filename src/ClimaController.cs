@@ -187,13 +187,13 @@ public class CubeObjectInfo : MonoBehaviour
             }
 
             if (CrossyController.instance.currentBlockInfo
-                == this && CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>() // mended: compared the cube with the component
+                == this && CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>()
                 && CrossyController.instance.currentCharacter.GetComponent<DeadpoolComponent>().attacking == true)
             {
                 return;
             }
              else if (CrossyController.instance.currentBlockInfo
-                == this && CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>() // mended: compared the cube with the component
+                == this && CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>()
                 && CrossyController.instance.currentCharacter.GetComponent<PrinceComponent>().attacking == true)
             {
                 return;

@@ -17,7 +17,7 @@ public class GiftWidget : WidgetBehaviour
     private void Awake()
     {
         instance = this;
-        LoadCurrentGiftID(); // mend: nothing loaded the saved gift id, so each session started the gift times over
+        LoadCurrentGiftID();
     }
 
     public override void CloseWidget()
@@ -44,7 +44,7 @@ public class GiftWidget : WidgetBehaviour
 
     public override void ShowWidget(WidgetPosition wPosition)
     {
-        NGUITools.SetActive(giftPanel, true); // mend: CloseWidget hides the panel and nothing showed it again
+        NGUITools.SetActive(giftPanel, true);
         base.ShowWidget(wPosition);
         ConfigWindow();
     }

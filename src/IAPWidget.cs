@@ -70,7 +70,7 @@ public class IAPWidget : WidgetBehaviour
 
         NGUITools.SetActive(infoLabel.gameObject, true);
         NGUITools.SetActive(boughtLabel.gameObject, false);
-        NGUITools.SetActive(purchaseButton, true); // mend: a purchase hid the button for the rest of the session
+        NGUITools.SetActive(purchaseButton, true);
 
         curIAP = Mathf.RoundToInt(Random.Range(1, 4));
 

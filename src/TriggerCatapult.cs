@@ -44,8 +44,7 @@ public class TriggerCatapult : MonoBehaviour
             {
                 col.GetComponent<PoolItem>().Recycle();
             }
-            // Blows up cube1 (the catapult hangs right under it, so three levels up is no cube;
-            // mended) and its neighbours.
+            // Blows up cube1 and its neighbours.
             Explode(cube1);
         }
     }

@@ -65,7 +65,7 @@ public class VideoWidget : WidgetBehaviour {
 
 	public override void ShowWidget ()
 	{
-		// videoSeen is cleared only in this overload.
+		// videoSeen is cleared in both overloads.
 		videoSeen = false;
 		ConfigWidget ();
 		base.ShowWidget ();
@@ -73,9 +73,10 @@ public class VideoWidget : WidgetBehaviour {
 
 	public override void ShowWidget (WidgetPosition wPosition)
 	{
-		// mend: a watched video left the widget without its button (and seen) at the next finish
 		videoSeen = false;
-		NGUITools.SetActive (videoButton, true); NGUITools.SetActive (text.gameObject, true); NGUITools.SetActive (rewardParent, false);
+		NGUITools.SetActive (videoButton, true);
+		NGUITools.SetActive (text.gameObject, true);
+		NGUITools.SetActive (rewardParent, false);
 		ConfigWidget ();
 		base.ShowWidget (wPosition);
 	}

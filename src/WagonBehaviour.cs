@@ -23,13 +23,4 @@ public class WagonBehaviour : VehicleBehaviour {
 		normalModel.SetActive (true);
 		halloweenModel.SetActive (false);
 	}
-
-	/// <summary>
-	/// Being caught by the leprechaun's wagon unlocks his skin.
-	/// </summary>
-	void OnTriggerEnter (Collider col) {
-		if (col.tag == "Player" && hasCharacter) {
-			UnlockCharacterController.instance.CheckUnlockLeprechaun ();
-		}
-	}
 }

@@ -170,7 +170,7 @@ public class ZombieBehaviour : MonoBehaviour {
 			{
 				wishDirection = CrossyDirectionController.SwipeDirection.Left;
 			}
-			else if(targetDir.z > 0) //up (mended: was y < 0; y is the height, z the rows)
+			else if(targetDir.z > 0) //up
 			{
 				wishDirection = CrossyDirectionController.SwipeDirection.Up;
 			}

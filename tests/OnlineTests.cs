@@ -68,6 +68,7 @@ public class OnlineTests
 		Assert.Equal ("1 - 2", HUDController.instance.versusDistance.text);
 		Assert.Equal (1, GameServer.PlayerProgress);
 
+		Assert.False (Scene.Click ("emoji-2"));
 		Scene.Click ("emojis");
 		Scene.Click ("emoji-2");
 		Scene.HostEvent ("opponent-emoji 3");

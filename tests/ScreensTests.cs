@@ -73,6 +73,7 @@ public class ScreensTests
 	{
 		Start ();
 		Assert.False (Pause.button.gameObject.activeSelf);
+		Assert.False (Scene.Click ("pause"));
 		Scene.Hop ("up");
 		Assert.True (Scene.Click ("pause"));
 		Assert.Equal (0f, Time.timeScale);
