@@ -20,7 +20,7 @@ public static partial class Scene
 			if (!hudClips.clips.Exists (c => c.name == clip))
 				hudClips.clips.Add (RunSound (clip));
 		GameObject manager = Make ("OnlineManager", root);
-		manager.AddComponent<OnlineManager> ();
+		manager.AddComponent<OnlineManager> ().serverURL = "http://localhost/api07/";
 		manager.AddComponent<OnlineManagerHelper> ();
 		GameObject settings = Make ("Settings", root);
 		settings.AddComponent<SettingsController> ();

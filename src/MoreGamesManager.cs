@@ -45,7 +45,7 @@ public class MoreGamesManager : MonoBehaviour {
     {
         WWWForm wf = new WWWForm();
         wf.AddField("game", game);
-        WWW www = new WWW("http://203.0.113.10/api07/reportinteraction/" + OnlineManager.instance.yourPlayer.ID + "/" + OnlineManager.instance.yourPlayer.hash,wf);
+        WWW www = new WWW(OnlineManager.instance.serverURL + "reportinteraction/" + OnlineManager.instance.yourPlayer.ID + "/" + OnlineManager.instance.yourPlayer.hash,wf);
         yield return www;
     }
 }

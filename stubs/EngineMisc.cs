@@ -168,7 +168,8 @@ namespace UnityEngine
 		}
 	}
 
-	// Requests never reach the network: they are handed synchronously to Server (set by the game-server stand-in).
+	// Requests never reach the network: those to this machine are handed synchronously to Server (set by the game-server
+	// stand-in); any other host fails as an unreachable one.
 	public class WWW : CustomYieldInstruction
 	{
 		public static Func<string, Dictionary<string, string>, string> Server;
@@ -183,8 +184,9 @@ namespace UnityEngine
 		{
 			this.url = url;
 			var fields = form == null ? new Dictionary<string, string>() : new Dictionary<string, string>(form.fields);
-			text = Server?.Invoke(url, fields);
-			if (text == null) { error = Server == null ? "Cannot resolve destination host" : "404 Not Found"; text = ""; }
+			bool local = new Uri(url).IsLoopback;
+			text = local ? Server?.Invoke(url, fields) : null;
+			if (text == null) { error = local ? "404 Not Found" : "Cannot connect to destination host"; text = ""; }
 		}
 	}
 

@@ -350,6 +350,10 @@ public class FinishTests
 		Click ("rate");
 		Assert.Equal (1, PlayerPrefs.GetInt ("RateUs"));
 		Assert.False (Finish.rateGameWidget.MayShow ());
+		// Reports go to the server's address setting; a host other than this machine is unreachable.
+		OnlineManager.instance.serverURL = "http://192.0.2.1/api07/";
+		MoreGamesManager.instance.ReportInteraction ("other");
+		Assert.Equal (2, GameServer.Interactions.Count);
 		Assert.Empty (Engine.Errors);
 	}
 
