@@ -100,7 +100,6 @@ namespace UnityEngine
 			st.Begin();
 			return true;
 		}
-		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation, mode);
 		public void Stop() { foreach (var s in states.Values) s.Halt(); }
 
 		AnimationState StateOf(AnimationClip c)

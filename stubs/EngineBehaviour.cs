@@ -150,7 +150,5 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, time));
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == (object)this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
 	}
 }

@@ -22,16 +22,6 @@ namespace UnityEngine
 		internal static readonly List<Camera> cameras = new List<Camera>();
 		internal static readonly List<(Object obj, double time)> pendingDestroys = new List<(Object, double)>();
 		static bool dirty;
-		internal static bool loading;
-
-		// Between BeginScene and EndScene the host builds a scene: Awake/OnEnable wait until EndScene, so they see the fields the scene set.
-		public static void BeginScene() { loading = true; }
-		public static void EndScene()
-		{
-			loading = false;
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (!mb.awoken && !mb.destroyed && mb.go.activeInHierarchy) Wake(mb);
-		}
 
 		internal sealed class Invocation
 		{
@@ -53,7 +43,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine c in coroutines) c.done = true;
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); colliders.Clear(); cameras.Clear();
-			pendingDestroys.Clear(); Errors.Clear(); dirty = loading = false;
+			pendingDestroys.Clear(); Errors.Clear(); dirty = false;
 			Time.ResetClock();
 			Input.ResetState();
 			PlayerPrefs.ResetMemory();
@@ -69,11 +59,6 @@ namespace UnityEngine
 		public static void Run(float seconds)
 		{
 			int n = (int)Math.Round(seconds / FrameTime);
-			for (int i = 0; i < n; i++) Frame();
-		}
-
-		public static void Frames(int n)
-		{
 			for (int i = 0; i < n; i++) Frame();
 		}
 
@@ -168,7 +153,6 @@ namespace UnityEngine
 			{
 				if (c.destroyed || go.activeInHierarchy != nowActive) continue;
 				if (!(c is MonoBehaviour mb)) { c.ActiveChanged(nowActive); continue; }
-				if (!mb.awoken && loading) continue;
 				if (nowActive)
 				{
 					if (!mb.awoken) Wake(mb);

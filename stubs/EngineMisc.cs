@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float time => (float)timeD;
-		public static float unscaledTime => (float)unscaledD;
 		public static float realtimeSinceStartup => (float)unscaledD;
 
 		internal static void Advance(float dt)
@@ -33,12 +32,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		// Log and LogWarning print only when Verbose; errors always go to standard error.
-		public static bool Verbose;
-		public static void Log(object message) { if (Verbose) Console.WriteLine(message); }
+		// Log prints nothing; errors always go to standard error.
+		public static void Log(object message) { }
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) { if (Verbose) Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
@@ -56,17 +52,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static string LastOpenedURL { get; private set; }
-		static string dataPath;
-		public static string persistentDataPath
-		{
-			get
-			{
-				if (dataPath == null) { dataPath = Path.Combine(Path.GetTempPath(), "game-data-" + Environment.ProcessId); Directory.CreateDirectory(dataPath); }
-				return dataPath;
-			}
-		}
 		public static void OpenURL(string url) { LastOpenedURL = url; }
 		internal static void ResetState() { LastOpenedURL = null; platform = RuntimePlatform.Android; }
 	}
@@ -126,8 +112,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		static void Set(string key, object value) { Data[key] = value; Save(); }
 		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save()
 		{
 			if (FilePath == null) return;
@@ -151,9 +135,7 @@ namespace UnityEngine
 
 		public static void SetMouseButton(int button, bool down) => mouse[button] = down;
 		public static void SetMousePosition(Vector3 position) => mousePosition = position;
-		public static void SetMouse(bool down, Vector3 position) { mouse[0] = down; mousePosition = position; }
 
-		public static bool GetMouseButton(int b) => mouse[b];
 		public static bool GetMouseButtonDown(int b) => mouseDown[b];
 		public static bool GetMouseButtonUp(int b) => mouseUp[b];
 
@@ -176,7 +158,6 @@ namespace UnityEngine
 		public readonly string url;
 		public string text { get; }
 		public string error { get; }
-		public bool isDone => true;
 		public override bool keepWaiting => false;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }

@@ -104,7 +104,6 @@ namespace UnityEngine
 				return !destroyed;
 			}
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -138,7 +137,7 @@ namespace UnityEngine
 					if (GetComponent(r) == null) AddComponent(r);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (activeInHierarchy) { if (!(c is MonoBehaviour mb)) c.ActiveChanged(true); else if (!Engine.loading) Engine.Wake(mb); }
+			if (activeInHierarchy) { if (!(c is MonoBehaviour mb)) c.ActiveChanged(true); else Engine.Wake(mb); }
 			return c;
 		}
 
@@ -151,12 +150,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
-		}
-		public T[] GetComponents<T>()
-		{
-			var l = new List<T>();
-			foreach (Component c in components) if (c is T t) l.Add(t);
-			return l.ToArray();
 		}
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -193,12 +186,6 @@ namespace UnityEngine
 			}
 			return default;
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (Transform t = transform; (object)t != null; t = t.parentT) l.AddRange(t.go.GetComponents<T>());
-			return l.ToArray();
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -214,20 +201,17 @@ namespace UnityEngine
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if ((object)go != null) go.name = value; } }
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		// Engine components with internal state fix it here after a clone copied their fields.
 		internal virtual void AfterClone() { }
 		// Engine components that start or stop with their object (play on awake) do so here.
 		internal virtual void ActiveChanged(bool active) { }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
 	}
 
 	public class Behaviour : Component
@@ -321,8 +305,6 @@ namespace UnityEngine
 			p = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 v) => rotation * v;
-		public Vector3 InverseTransformDirection(Vector3 v) => Quaternion.Inverse(rotation) * v;
 
 		public void Translate(Vector3 t) => Translate(t, Space.Self);
 		public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? rotation * t : t;

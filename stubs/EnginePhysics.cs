@@ -1,4 +1,4 @@
-// Stands in for the engine's physics: colliders as boxes and spheres, Physics.OverlapSphere/Raycast and trigger contacts (OnTriggerEnter/Stay/Exit).
+// Stands in for the engine's physics: colliders as boxes, Physics.OverlapSphere/Raycast and trigger contacts (OnTriggerEnter/Stay/Exit).
 using System;
 using System.Collections.Generic;
 
@@ -28,13 +28,8 @@ namespace UnityEngine
 			return new Bounds(t.TransformPoint(center), ext * 2);
 		}
 		internal virtual Bounds WorldBounds() => BoxAround(Vector3.zero, Vector3.one);
-		internal virtual bool IsSphere(out Vector3 c, out float r) { c = default; r = 0; return false; }
 
-		internal bool Overlaps(Vector3 c, float r)
-		{
-			if (IsSphere(out Vector3 c2, out float r2)) return (c - c2).sqrMagnitude < (r + r2) * (r + r2);
-			return SqrDistance(box, c) < r * r;
-		}
+		internal bool Overlaps(Vector3 c, float r) => SqrDistance(box, c) < r * r;
 		internal static float SqrDistance(Bounds b, Vector3 p)
 		{
 			Vector3 lo = b.min, hi = b.max;
@@ -45,23 +40,11 @@ namespace UnityEngine
 		{
 			const float eps = 1e-4f;
 			Vector3 a0 = box.min, a1 = box.max, b0 = o.box.min, b1 = o.box.max;
-			if (a0.x >= b1.x - eps || b0.x >= a1.x - eps || a0.y >= b1.y - eps || b0.y >= a1.y - eps || a0.z >= b1.z - eps || b0.z >= a1.z - eps) return false;
-			if (IsSphere(out Vector3 c, out float r)) return o.Overlaps(c, r - eps);
-			if (o.IsSphere(out c, out r)) return Overlaps(c, r - eps);
-			return true;
+			return !(a0.x >= b1.x - eps || b0.x >= a1.x - eps || a0.y >= b1.y - eps || b0.y >= a1.y - eps || a0.z >= b1.z - eps || b0.z >= a1.z - eps);
 		}
 		internal bool Raycast(Ray ray, float max, out float dist, out int axis)
 		{
 			dist = 0; axis = -1;
-			if (IsSphere(out Vector3 c, out float r))
-			{
-				Vector3 oc = ray.origin - c;
-				float b = Vector3.Dot(oc, ray.direction), k = oc.sqrMagnitude - r * r, disc = b * b - k;
-				if (disc < 0) return false;
-				float s = (float)Math.Sqrt(disc);
-				dist = -b - s < 0 ? -b + s : -b - s;
-				return dist >= 0 && dist <= max && k > 0;
-			}
 			float tmin = 0, tmax = max;
 			Vector3 lo = box.min, hi = box.max;
 			for (int i = 0; i < 3; i++)
@@ -83,47 +66,6 @@ namespace UnityEngine
 	{
 		public Vector3 center, size = Vector3.one;
 		internal override Bounds WorldBounds() => BoxAround(center, size);
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Bounds WorldBounds() { IsSphere(out Vector3 c, out float r); return new Bounds(c, Vector3.one * (2 * r)); }
-		internal override bool IsSphere(out Vector3 c, out float r)
-		{
-			Vector3 s = transform.lossyScale;
-			c = transform.TransformPoint(center);
-			r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-			return true;
-		}
-	}
-
-	// Taken as the box around the capsule.
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f, height = 2;
-		public int direction = 1;
-		internal override Bounds WorldBounds()
-		{
-			Vector3 size = Vector3.one * (2 * radius);
-			size[direction] = Math.Max(height, 2 * radius);
-			return BoxAround(center, size);
-		}
-	}
-
-	// Taken as the box around its mesh (a unit cube without one).
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		internal override Bounds WorldBounds()
-		{
-			if (sharedMesh == null || sharedMesh.vertices.Length == 0) return BoxAround(Vector3.zero, Vector3.one);
-			Bounds b = sharedMesh.bounds;
-			return BoxAround(b.center, b.size);
-		}
 	}
 
 	public struct RaycastHit

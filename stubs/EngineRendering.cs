@@ -52,17 +52,11 @@ namespace UnityEngine
 		bool instanced;
 
 		public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-		public Material[] sharedMaterials { get => (Material[])mats.Clone(); set { mats = (Material[])value.Clone(); instanced = false; } }
-		// The first read of material/materials gives this renderer its own copies, as the engine does.
+		// The first read of material gives this renderer its own copies, as the engine does.
 		public Material material
 		{
 			get { Instance(); return sharedMaterial; }
 			set { sharedMaterial = value; }
-		}
-		public Material[] materials
-		{
-			get { Instance(); return (Material[])mats.Clone(); }
-			set { mats = (Material[])value.Clone(); instanced = true; }
 		}
 		void Instance()
 		{
@@ -231,26 +225,15 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1;
 	}
 
-	// Plays for main.duration in scaled time (for ever when looping); particles themselves are not simulated.
+	// Plays from Play until Stop, as a looping system; particles themselves are not simulated.
 	public class ParticleSystem : Component
 	{
 		double started = -1;
-		float duration = 5;
-		bool loop = true;
 		public bool playOnAwake = true;
 
-		public struct MainModule
-		{
-			readonly ParticleSystem ps;
-			internal MainModule(ParticleSystem ps) { this.ps = ps; }
-			public float duration { get => ps.duration; set => ps.duration = value; }
-			public bool loop { get => ps.loop; set => ps.loop = value; }
-		}
-		public MainModule main => new MainModule(this);
-		public bool isPlaying => started >= 0 && (loop || Time.timeD - started < duration);
+		public bool isPlaying => started >= 0;
 
 		public void Play() => Play(true);
 		public void Play(bool withChildren)

@@ -1,6 +1,5 @@
 // Stands in for the OneSignal push SDK and its MiniJSON helper (OneSignalPush.MiniJSON). No network: tags are
-// kept in OneSignal.Tags, posted notifications in OneSignal.PostedNotifications, and the host can open a push
-// with OneSignal.OpenNotification; cleared by Engine.OnReset.
+// kept in OneSignal.Tags, posted notifications in OneSignal.PostedNotifications; cleared by Engine.OnReset.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,18 +15,16 @@ public static class OneSignal
 	public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
 	public static readonly List<Dictionary<string, object>> PostedNotifications = new List<Dictionary<string, object>>();
 	static string userId;
-	static NotificationReceived onOpened;
 
 	static OneSignal()
 	{
-		Engine.OnReset += () => { Tags.Clear(); PostedNotifications.Clear(); userId = null; onOpened = null; };
+		Engine.OnReset += () => { Tags.Clear(); PostedNotifications.Clear(); userId = null; };
 	}
 
 	// Registers this device: from now on it has a player id and a push token.
 	public static void Init(string appId, string googleProjectNumber, NotificationReceived inNotificationDelegate)
 	{
 		userId = userId ?? Guid.NewGuid().ToString("N");
-		onOpened = inNotificationDelegate;
 	}
 
 	public static void SendTag(string key, string value) => Tags[key] = value;
@@ -45,8 +42,6 @@ public static class OneSignal
 		}
 		else inOnPostNotificationFailure?.Invoke(new Dictionary<string, object> { { "errors", new List<string> { "All included players are not subscribed" } } });
 	}
-
-	public static void OpenNotification(string message) => onOpened?.Invoke(message, new Dictionary<string, object>(), false);
 }
 
 namespace OneSignalPush.MiniJSON

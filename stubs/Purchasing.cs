@@ -57,7 +57,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata = new ProductMetadata();
 		public bool availableToPurchase;
 		public string receipt;
-		public bool hasReceipt => receipt != null;
 	}
 
 	public class ProductCollection
