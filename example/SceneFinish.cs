@@ -167,14 +167,6 @@ public static partial class Scene
 		Buttons ["buy-1"] = iapManager.BuyFirst;
 		Buttons ["buy-2"] = iapManager.BuySecond;
 		Buttons ["buy-3"] = iapManager.BuyThird;
-		Buttons ["more-games"] = () => {
-			NewGameData g = moreGames.GetNewGame ();
-			if (g == null)
-				return;
-			PlayerPrefs.SetInt (g.saveName, 1);
-			moreGames.ReportInteraction (g.gameName);
-			Application.OpenURL (g.gameURL);
-		};
 		foreach (InvItem item in inventory.items)
 			Buttons ["equip-" + item.id] = () => {
 				item.equipped = !item.equipped;

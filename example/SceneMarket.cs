@@ -65,11 +65,13 @@ public static partial class Scene
 		SectionButtonController normal = MarketSection ("normal", window.transform);
 		SectionButtonController secretSection = MarketSection ("secret", window.transform);
 
-		Buttons ["market"] = () => {
+		// Pressed from the main menu, which a run hides; the window lies over the play area like the editor's.
+		Buttons ["market"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			window.SetActive (!window.activeSelf);
+			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !window.activeSelf;
 			if (window.activeSelf)
 				normal.OnClickSkinTypeButton (normal.gameObject);
-		};
+		});
 		Buttons ["section-normal"] = () => MarketPress (normal.gameObject, () => normal.OnClickSkinTypeButton (normal.gameObject));
 		Buttons ["section-secret"] = () => MarketPress (secretSection.gameObject, () => secretSection.OnClickSkinTypeButton (secretSection.gameObject));
 		for (int id = 0; id < MarketSkinCount; id++) {
@@ -196,10 +198,10 @@ public static partial class Scene
 		DragZone dragZone = Make ("DragZone", editorWindow.transform).AddComponent<DragZone> ();
 
 		// The editor's window lies over the play area: while it is open, taps reach it, not the swipe reader.
-		Buttons ["editor"] = () => {
+		Buttons ["editor"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			editorWindow.SetActive (!editorWindow.activeSelf);
 			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !editorWindow.activeSelf;
-		};
+		});
 		// A tap on a block of the palette, through the screen point the palette camera shows it at.
 		for (int i = 0; i < MarketColours.Length; i++) {
 			Vector3 block = palette.transform.position + new Vector3 ((i % 4 + 0.5f) - 2, (i / 4 + 0.5f) - 1, -0.05f);

@@ -58,7 +58,7 @@ public class FinishController : MonoBehaviour
 
     public void OnRestart()
     {
-        StartCoroutine("CloseFinishPanels");
+        StartCoroutine("CloseFinishPanels", true);
     }
 
     public IEnumerator ShowFinishPanels()
@@ -153,8 +153,9 @@ public class FinishController : MonoBehaviour
             NGUITools.SetActive(wb.gameObject, set);
         }
     }
-    public IEnumerator CloseFinishPanels()
+    public IEnumerator CloseFinishPanels(bool restart)
     {
+        StopCoroutine("ShowFinishPanels");
         foreach (WidgetBehaviour wb in currentWidgets)
         {
             if (wb.MayClose())
@@ -169,6 +170,8 @@ public class FinishController : MonoBehaviour
         }
 
         HUDController.instance.CloseOptions();
+        if (!restart)
+            yield break;
 
         TransitionController.instance.FadeOut(0.5f);
         GameController.instance.Invoke("OnRestartGame", 0.5f);

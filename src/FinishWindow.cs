@@ -86,6 +86,7 @@ public class FinishWindow : WindowBase
         StartOnlineWindow.instance.HidePlayingUI();
         GAController.instance.OnTutorialStep(3, "6");
         OnHideWindow();
+        FinishController.instance.StartCoroutine("CloseFinishPanels", false);
         GameController.instance.InitScene();
     }
 

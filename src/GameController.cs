@@ -56,6 +56,7 @@ public class GameController : MonoBehaviour {
 		PlayerPrefs.SetInt ("totalPlayTimes", totalPlayTimes);
 
 		TerrainBuilder.instance.StartGame ();
+		MenuManager.instance.ShowMenu (-1);
 		NGUITools.SetActive (EveryPlayController.instance.recordButton, false);
 		PauseController.instance.ShowPause (true);
 		MissionsManager.instance.ShowQuestBar ();

@@ -54,6 +54,20 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Opens the store page of a game the player has not seen yet, marks it seen and reports the
+    /// interaction to the server.
+    /// </summary>
+    public void OnClickMoreGames()
+    {
+        NewGameData game = MoreGamesManager.instance.GetNewGame();
+        if (game == null)
+            return;
+        PlayerPrefs.SetInt(game.saveName, 1);
+        MoreGamesManager.instance.ReportInteraction(game.gameName);
+        Application.OpenURL(game.gameURL);
+    }
+
+    /// <summary>
     /// On the finish window the panel starts from the currency before the run, so the run's
     /// diamonds and the prizes that follow roll in.
     /// </summary>

@@ -79,6 +79,17 @@ public class FinishTests
 		Play ();
 		Assert.DoesNotContain ("Widget:", Look ());
 		Assert.Equal (GameController.GameState.WaitingToStart, GameController.instance.gState);
+
+		// The menu closes them too, even while they still come in; the next run hides the menu.
+		Scene.Hop ("up");
+		GameController.instance.OnLost ();
+		Engine.Run (1.5f);
+		Click ("menu", 2f);
+		Assert.DoesNotContain ("Widget:", Look ());
+		Assert.DoesNotContain ("[play]", Look ());
+		Assert.True (MenuManager.instance.menus [0].activeSelf);
+		Scene.Hop ("up");
+		Assert.False (MenuManager.instance.menus [0].activeSelf);
 		Assert.Empty (Engine.Errors);
 	}
 

@@ -178,7 +178,7 @@ public class MarketTests
 			Engine.Run (1f);
 			Assert.Equal (unlocks, Skin (won).unlocked);
 			Assert.Equal (CrossyController.CrossyControllerState.Dead, Player.mState);
-			GameController.instance.InitScene ();
+			FinishWindow.instance.OnClickBackToMenu ();
 		}
 		Assert.Empty (Engine.Errors);
 	}
@@ -188,10 +188,13 @@ public class MarketTests
 	{
 		Start ();
 		Scene.Hop ("up");
+		// The market is pressed from the menu, which the run hides.
+		Wear (23);
+		Assert.NotSame (Skin (23), MarketController.instance.selectedItem);
 		for (int i = 0; i < 20; i++)
 			GameController.instance.OnTakenDiamonds ();
 		Assert.False (Skin (30).unlocked);
-		GameController.instance.InitScene ();
+		FinishWindow.instance.OnClickBackToMenu ();
 		Wear (23);
 		Scene.Hop ("up");
 		for (int i = 0; i < 10; i++)

@@ -85,10 +85,14 @@ public class OnlineTests
 		Assert.Equal ("1 - 2", lost.scoreLabel.text);
 		Assert.Equal ("Bob", lost.opponentLabel.text);
 		Assert.Null (GameServer.Player);
+		// The run hid the menu: no new search before the finish's menu.
+		Scene.Click ("online");
+		Assert.False (OnlineWindow.instance.window.activeSelf);
 
 		// The online finish leads back to the menu, which ends the online mode.
 		Scene.Click ("menu");
 		Engine.Run (0.5f);
+		Assert.True (MenuManager.instance.menus [0].activeSelf);
 		Assert.Equal (GameType.Normal, VariablesGenerales.gameType);
 		Assert.False (PlayersManager.instance.opponent.gameObject.activeSelf);
 		Assert.False (StartOnlineWindow.instance.playingUI.activeSelf);
