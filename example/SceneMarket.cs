@@ -248,7 +248,8 @@ public static partial class Scene
 		}
 		if (from >= 0)
 			shown.Add (from == to ? "" + from : from + "-" + to);
-		o.WriteLine ("market: " + (market.selectedType == SpritesType.Edited ? "wearing the edited skin" : "wearing " + market.selectedItem.name)
+		Vector3 size = CrossyController.instance.currentCharacter.transform.localScale;
+		o.WriteLine ("market: " + (market.selectedType == SpritesType.Edited ? "wearing the edited skin" + string.Format (CultureInfo.InvariantCulture, " (height {0:0.0}, width {1:0.0})", size.y, size.x) : "wearing " + market.selectedItem.name)
 			+ "; skins (plain ids: Skin <id>, locked): " + string.Join (", ", shown));
 	}
 

@@ -347,6 +347,8 @@ public static partial class Scene
 				// A tree sits on the cube's model; a catapult on the cube, or (its far cube) nowhere on it.
 				if (cube.hasObstacle)
 					c = cube.obstacle != null && cube.obstacle.transform.parent == cube.transform.GetChild (0) ? 'T' : 'C';
+				if (cube.obstacleEffect != null)
+					c = 'F';
 				if (cube.GetComponentInChildren<DiamondBehaviour> () != null)
 					c = 'd';
 				else if (cube.GetComponentInChildren<DiamondCage> () != null)

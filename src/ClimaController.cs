@@ -155,6 +155,7 @@ public class CubeObjectInfo : MonoBehaviour
 
                     obstacle.transform.parent = null;
                     obstacle.GetComponent<PoolItem>().Recycle();
+                    TerrainsManager.instance.terrainsMeshes.ForEach(tm => tm.RecycleEffectsForCube(this));
 
                 }
 
@@ -291,6 +292,7 @@ public class CubeObjectInfo : MonoBehaviour
 
                     obstacle.transform.parent = null;
                     obstacle.GetComponent<PoolItem>().Recycle();
+                    TerrainsManager.instance.terrainsMeshes.ForEach(tm => tm.RecycleEffectsForCube(this));
                 }
                 hasObstacle = false;
 

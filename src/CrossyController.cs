@@ -84,7 +84,7 @@ public class CrossyController : MonoBehaviour {
 	/// <summary>
 	/// The model of the selected skin; an edited skin wears its material and size.
 	/// </summary>
-	void SetCharacter (object skin) {
+	public void SetCharacter (object skin) {
 		shownSkin = skin;
 		if (currentCharacter != null)
 			Destroy (currentCharacter);

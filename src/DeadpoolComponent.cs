@@ -132,6 +132,7 @@ public class DeadpoolComponent : ControlledHabilitie
 
                     else
                         nextCube.obstacle.GetComponent<PoolItem>().Recycle();
+                    TerrainsManager.instance.terrainsMeshes.ForEach(tm => tm.RecycleEffectsForCube(nextCube));
 
 
                 }

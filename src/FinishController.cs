@@ -123,7 +123,7 @@ public class FinishController : MonoBehaviour
             if (currentWidgets.Count <= 2)
             {
                 float rnd = Random.value;
-                if (rnd > 0.5f)
+                if (rnd > 0.5f || MarketController.instance.HasAllSkinsBought())
                 {
                     currentWidgets.Add(videoWidgets.Find(v => v.GetComponent<VideoWidget>().bonusType == VideoWidget.BonusType.Challenge));
                 }

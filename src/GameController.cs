@@ -30,7 +30,7 @@ public class GameController : MonoBehaviour {
 	void Awake () {
 		instance = this;
 		gState = GameState.WaitingToStart;
-		totalPlayTimes = PlayerPrefs.GetInt ("totalPlayTimes", 0);
+		totalPlayTimes = PlayerPrefs.GetInt ("PlaysTotalCount", 0);
 	}
 
 	void Start () {
@@ -53,7 +53,7 @@ public class GameController : MonoBehaviour {
 		gState = GameState.Playing;
 		canMove = true;
 		totalPlayTimes++;
-		PlayerPrefs.SetInt ("totalPlayTimes", totalPlayTimes);
+		PlayerPrefs.SetInt ("PlaysTotalCount", totalPlayTimes);
 
 		TerrainBuilder.instance.StartGame ();
 		NGUITools.SetActive (EveryPlayController.instance.recordButton, false);

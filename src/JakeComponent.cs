@@ -46,6 +46,7 @@ public class JakeComponent : ControlledHabilitie
         {
             CrossyController.instance.currentBlockInfo.hasObstacle = false;
             CrossyController.instance.currentBlockInfo.obstacle.GetComponent<PoolItem>().Recycle();
+            TerrainsManager.instance.terrainsMeshes.ForEach(tm => tm.RecycleEffectsForCube(CrossyController.instance.currentBlockInfo));
             AudioManager.instance.PlayClip("Characters", "destroyObstacle");
             PoolItem pi = PoolManager.Spawn("miniExplosion");
             pi.trans.position = CrossyController.instance.currentBlockInfo.transform.position + Vector3.up;

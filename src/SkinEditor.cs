@@ -50,6 +50,7 @@ public class SkinEditor : MonoBehaviour {
 			break;
 		case editorOptions.wear:
 			MarketController.instance.SelectEditedItemOnLostChallenge (editedSkin);
+			CrossyController.instance.SetCharacter (editedSkin);
 			break;
 		}
 

@@ -36,7 +36,7 @@ public class SlotMachineController : MonoBehaviour {
 			}else if(VariablesGenerales.gameType==GameType.SkinChallenge && !tc.inChallengue){
 				tc.inChallengue = true;
 				tc.StartChallengue();
-				MissionsManager.instance.StartSkinChallenge(tc.metersTarget);
+				MissionsManager.instance.StartSkinChallenge(tc.metersTarget-1);
 			}
 		}else if(GameController.instance.gState==GameController.GameState.Playing && tc.hasMission && !missionStarted){
 			missionStarted = true;

@@ -19,6 +19,7 @@ public class TriggerObstacle : MonoBehaviour {
 			PoolItem _myPI = PoolManager.Spawn("miniExplosion");
 			// Sword hits place the effect one level up; shots place it two levels up.
 			_myPI.trans.position = transform.parent.position;
+			TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffectsForCube (transform.parent.parent.parent.GetComponent<CubeObjectInfo> ()));
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().obstacle.GetComponent<PoolItem> ().Recycle();
 			MissionsManager.instance.OnNewObstacleDestroyed();
 		}
@@ -34,6 +35,7 @@ public class TriggerObstacle : MonoBehaviour {
 			PoolItem _myPI = PoolManager.Spawn ("miniExplosion");
             AudioManager.instance.PlayClip("Characters", "destroyObstacle");
             _myPI.trans.position = transform.parent.parent.position;
+			TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffectsForCube (transform.parent.parent.parent.GetComponent<CubeObjectInfo> ()));
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo>().obstacle.GetComponent<PoolItem>().Recycle();
         
 			MissionsManager.instance.OnNewObstacleDestroyed();

@@ -198,6 +198,7 @@ public class FinishTests
 		} else
 			Die ();
 		Assert.Equal (won, item.unlocked);
+		Assert.Equal (won, Look ().Contains ("Quest: Go forward 2/2 DONE"));
 		Assert.Same (won ? item : worn, MarketController.instance.selectedItem);
 		Assert.Empty (Engine.Errors);
 	}
@@ -249,8 +250,10 @@ public class FinishTests
 		Assert.Equal (0, forced.curPercent);
 		Play ();
 		Assert.Equal (10, PlayerPrefs.GetInt ("adPercent"));
+		MarketController.instance.items.ForEach (i => i.unlocked = true);
 		Die ();
 		Assert.Contains ("Watch a video and win diamonds [video-diamonds]", Look ());
+		Assert.Contains (Shown, w => Video (VideoWidget.BonusType.Challenge) (w));
 		forced.curPercent = 100;
 		Click ("play");
 		Assert.True (Advertisement.isShowing);
@@ -347,6 +350,7 @@ public class FinishTests
 		Die ();
 		Assert.Contains (Finish.rateGameWidget, Shown);
 		Assert.DoesNotContain (install, Shown);
+		Assert.Equal (GameController.instance.totalPlayTimes, PlayerPrefs.GetInt ("PlaysTotalCount"));
 		Click ("rate");
 		Assert.Equal (1, PlayerPrefs.GetInt ("RateUs"));
 		Assert.False (Finish.rateGameWidget.MayShow ());

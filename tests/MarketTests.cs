@@ -266,6 +266,11 @@ public class MarketTests
 		Transform character = Player.currentCharacter.transform;
 		Assert.Equal (new Vector3 (0.9f, 1.1f, 0.9f), character.localScale);
 		Assert.Equal (Color.blue, character.GetChild (1).GetComponent<Renderer> ().material.color);
+		Scene.Click ("editor");
+		Scene.Click ("taller");
+		Scene.Click ("wear");
+		Assert.Equal (1.2f, Player.currentCharacter.transform.localScale.y, 3);
+		Scene.Click ("editor");
 
 		Scene.Click ("market");
 		Scene.Click ("section-secret");

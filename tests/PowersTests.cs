@@ -50,7 +50,7 @@ public class PowersTests
 
 	static int Z => Player.currentBlockInfo.z;
 
-	/// <summary>A tree on the cube, placed as the terrain places one.</summary>
+	/// <summary>A tree on the cube, placed as the terrain places one, and burning as hell's trees do.</summary>
 	static GameObject Tree (CubeObjectInfo cube)
 	{
 		PoolItem tree = PoolManager.Spawn ("obstacle");
@@ -58,8 +58,11 @@ public class PowersTests
 		tree.trans.localPosition = Vector3.up;
 		cube.hasObstacle = true;
 		cube.obstacle = tree.gameObject;
+		TerrainsManager.instance.terrainsMeshes.ForEach (t => t.AddEffectToBlock (cube));
 		return tree.gameObject;
 	}
+
+	static bool Burning => TerrainsManager.instance.terrainsMeshes.Any (t => t.obstacleEffects.Any (e => e.cubesWithEffect.Count > 0));
 
 	/// <summary>A catapult on the cube and the one after it, placed as the terrain places one.</summary>
 	static GameObject Catapult (CubeObjectInfo cube1)
@@ -101,13 +104,14 @@ public class PowersTests
 		Scene.Hop ("up");
 		int from = Z;
 		GameObject tree = Tree (Cube (from + 3, 4));
+		Assert.True (Burning);
 		Assert.True (PowerButton.activeSelf);
 		Scene.Click ("power");
 		Assert.False (PowerButton.activeSelf);
 		Assert.True (RunUntil (() => PowerButton.activeSelf, 8));
 		Assert.InRange (Z - from, 10, 11);
 		Assert.Equal (Z - 5, ScoreManager.instance.currentScore);
-		Assert.False (tree.activeSelf);
+		Assert.False (tree.activeSelf || Burning);
 		Assert.True (Player.canswipe && !Player.scaring);
 		Assert.Empty (Engine.Errors);
 
@@ -119,7 +123,7 @@ public class PowersTests
 		Engine.Run (0.3f);
 		Scene.Hop ("up");
 		Assert.Equal (7, Z);
-		Assert.False (tree.activeSelf || Player.currentBlockInfo.hasObstacle);
+		Assert.False (tree.activeSelf || Player.currentBlockInfo.hasObstacle || Burning);
 		Assert.Equal (GameController.GameState.Playing, GameController.instance.gState);
 		Assert.Empty (Engine.Errors);
 	}
@@ -133,7 +137,7 @@ public class PowersTests
 		FuturisticEnemieBehaviour turret = PoolManager.Spawn ("FuturisticEnemie", turretCube.transform.position).GetComponent<FuturisticEnemieBehaviour> ();
 		turret.Initialize (turretCube);
 		Assert.True (RunUntil (() => !tree.activeSelf, 3));
-		Assert.False (treeCube.hasObstacle || IsHole (treeCube) || IsHole (turretCube));
+		Assert.False (treeCube.hasObstacle || IsHole (treeCube) || IsHole (turretCube) || Burning);
 		CubeObjectInfo[] blasted = { Cube (Z + 2, 4), Cube (Z + 4, 4), Cube (Z + 3, 3), Cube (Z + 3, 5) };
 		Assert.All (blasted, c => Assert.True (IsHole (c)));
 		Engine.Run (2.3f);
@@ -147,7 +151,9 @@ public class PowersTests
 		MeteoritoBehaviour meteor = PoolManager.instance.GetComponentInChildren<MeteoritoBehaviour> ();
 		CubeObjectInfo hit = meteor.targetCube;
 		Assert.InRange (hit.z, Z, Z + 4);
+		Tree (hit);
 		Assert.True (RunUntil (() => IsHole (hit), 1.5f));
+		Assert.False (Burning);
 		Assert.False (meteor.gameObject.activeInHierarchy);
 		Engine.Run (2.3f);
 		Assert.Equal (TerrainBuilder.cubeTypes.grass, hit.cubeType);
