@@ -66,9 +66,10 @@ public static partial class Scene
 		SectionButtonController secretSection = MarketSection ("secret", window.transform);
 
 		// Pressed from the main menu, which a run hides; the window lies over the play area like the editor's.
+		GameObject editorWindow = null;
 		Buttons ["market"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			window.SetActive (!window.activeSelf);
-			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !window.activeSelf;
+			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !window.activeSelf && !editorWindow.activeSelf;
 			if (window.activeSelf)
 				normal.OnClickSkinTypeButton (normal.gameObject);
 		});
@@ -138,7 +139,7 @@ public static partial class Scene
 			apple.AddComponent<ShinigamiTrigger> ();
 		}
 
-		BuildMarketEditor (root.transform, shader);
+		editorWindow = BuildMarketEditor (root.transform, shader, window);
 		root.SetActive (true);
 
 		AddLook (o => {
@@ -157,7 +158,7 @@ public static partial class Scene
 	}
 
 	/// <summary>The skin editor (the HUD's editor button shows its window), its palette and its buttons.</summary>
-	static void BuildMarketEditor (Transform root, Shader shader)
+	static GameObject BuildMarketEditor (Transform root, Shader shader, GameObject marketWindow)
 	{
 		GameObject editorObject = Make ("SkinEditor", root);
 		SkinEditor editor = editorObject.AddComponent<SkinEditor> ();
@@ -197,10 +198,10 @@ public static partial class Scene
 		}
 		DragZone dragZone = Make ("DragZone", editorWindow.transform).AddComponent<DragZone> ();
 
-		// The editor's window lies over the play area: while it is open, taps reach it, not the swipe reader.
+		// The editor's window lies over the play area: while it or the market's is open, taps reach it, not the swipe reader.
 		Buttons ["editor"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			editorWindow.SetActive (!editorWindow.activeSelf);
-			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !editorWindow.activeSelf;
+			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !editorWindow.activeSelf && !marketWindow.activeSelf;
 		});
 		// A tap on a block of the palette, through the screen point the palette camera shows it at.
 		for (int i = 0; i < MarketColours.Length; i++) {
@@ -225,6 +226,7 @@ public static partial class Scene
 				+ ", turned " + Mathf.RoundToInt (editor.editedModel.localEulerAngles.y) + "°" + (editor.paletteWindow.activeSelf ? ", palette open" : ""));
 			o.WriteLine ("  last colours: " + string.Join (", ", Array.ConvertAll (editor.lastColors, l => MarketColourName (l.c))));
 		});
+		return editorWindow;
 	}
 
 	/// <summary>The skins of the open section; locked skins without a name of their own are shown as id ranges.</summary>

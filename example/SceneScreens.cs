@@ -54,7 +54,7 @@ public static partial class Scene
 		menus.currencyPanel = Make ("currencyPanel", ui);
 		menus.currencyLabel = ScreensText ("currency", menus.currencyPanel.transform);
 		menus.currencyPanel.SetActive (false);
-		Buttons ["more-games"] = menus.OnClickMoreGames;
+		Buttons ["more-games"] = () => MarketPress (menus.menus [0], menus.OnClickMoreGames);
 
 		GameObject questBar = Make ("questBar", ui);
 		RectTransform questTop = questBar.AddComponent<RectTransform> ();

@@ -347,6 +347,8 @@ public class FinishTests
 		for (int i = 0; i < 20; i++)
 			Click ("more-games", 0.1f);
 		Assert.Equal (new[] { "other", "robot" }, GameServer.Interactions.Select (g => g.game).OrderBy (g => g));
+		Scene.Hop ("up");
+		Assert.False (Scene.Click ("more-games"));
 		PlayerPrefs.SetInt ("GiftEnabled", 0);
 		InstallGameWidget install = (InstallGameWidget)Finish.installGameWidget;
 		DieUntil (w => w == install);

@@ -250,6 +250,10 @@ public class MarketTests
 		Scene.Click ("editor");
 
 		Scene.Click ("market");
+		Scene.Click ("editor");
+		Scene.Click ("editor");
+		Scene.Hop ("up");
+		Assert.Equal (GameController.GameState.WaitingToStart, GameController.instance.gState);
 		Scene.Click ("section-secret");
 		Assert.All (MarketTableController.instance.items, i => Assert.Equal (i.currentInfo.skinType == MarketController.skinTypes.secret, i.gameObject.activeSelf));
 		Scene.Click ("section-normal");
