@@ -157,7 +157,7 @@ public static partial class Scene
 		});
 	}
 
-	/// <summary>The skin editor (the HUD's editor button shows its window), its palette and its buttons.</summary>
+	/// <summary>The skin editor (the main menu's editor button shows its window), its palette and its buttons.</summary>
 	static GameObject BuildMarketEditor (Transform root, Shader shader, GameObject marketWindow)
 	{
 		GameObject editorObject = Make ("SkinEditor", root);
