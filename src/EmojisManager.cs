@@ -34,6 +34,9 @@ public class EmojisManager : MonoBehaviour
     public Sprite disabledEmojisSprite;
     public Image emojisStateImage;
 
+    // The follow coroutine of each bubble, stopped before the bubble gets a new one.
+    Coroutine sentFollow, receivedFollow;
+
     private void Awake()
     {
         instance = this;
@@ -208,10 +211,14 @@ public class EmojisManager : MonoBehaviour
     {
 
         // The setting blocks only regular emojis; the dead marker -1 is still shown.
-        if (!emojisEnabled && id>=0)
+        // An id past the list end returns here too, before the bubble or any sprite, sound or
+        // follow coroutine is set.
+        if ((!emojisEnabled && id>=0) || emojis.Count <= id)
         {
             return;
         }
+        // A hide still pending for an earlier emoji would cut this one short.
+        CancelInvoke("DisableReceivedEmoji");
         receivedEmoji.SetActive(true);
 
         receivedEmoji.transform.DOKill();
@@ -225,10 +232,6 @@ public class EmojisManager : MonoBehaviour
         }
         else
         { 
-            // An id past the list end returns here, before any sprite, sound or follow coroutine
-            // is set.
-            if (emojis.Count <= id)
-                return;
             receivedEmoji.transform.Find("emoji").GetComponent<Image>().sprite = emojis[id].emojiSprite;
             AudioManager.instance.Play(emojis[id].sounds[UnityEngine.Random.Range(0, emojis[id].sounds.Length)], 1f);
         
@@ -239,7 +242,8 @@ public class EmojisManager : MonoBehaviour
             receivedEmoji.transform.DOScale(Vector3.zero, 0.1f).SetEase(hideEmoji).SetDelay(2.4f);
         }
 
-        StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, id == -1));
+        StopCoroutine(receivedFollow);
+        receivedFollow = StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, id == -1));
 
 
 
@@ -260,13 +264,15 @@ public class EmojisManager : MonoBehaviour
         sentEmoji.transform.localScale = Vector3.zero;
         sentEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
 
-        StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, false));
+        StopCoroutine(sentFollow);
+        sentFollow = StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, false));
        
         OnlineManager.instance.SendEmojiBySocket(id);
 
         AudioManager.instance.Play(emojis[id].sounds[UnityEngine.Random.Range(0, emojis[id].sounds.Length)], 1f);
 
         sentEmoji.transform.DOScale(Vector3.zero, 0.1f).SetEase(hideEmoji).SetDelay(2.4f);
+        CancelInvoke("DisableSentEmoji");
         Invoke("DisableSentEmoji", 2.5f);
     }
 
@@ -277,7 +283,8 @@ public class EmojisManager : MonoBehaviour
     {
         HideBar();
 
-        StopCoroutine("UpdateEmoji");
+        StopCoroutine(sentFollow);
+        CancelInvoke("DisableSentEmoji");
 
         sentEmoji.SetActive(true);
 
@@ -287,7 +294,7 @@ public class EmojisManager : MonoBehaviour
 
         sentEmoji.transform.Find("emoji").GetComponent<Image>().sprite = deadSprite;
 
-        StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, true));
+        sentFollow = StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, true));
 
         OnlineManager.instance.SendEmojiBySocket(-1);
     }
@@ -300,14 +307,15 @@ public class EmojisManager : MonoBehaviour
         if (OnlineManager.instance.opponentPlayer.died)
             return;
 
-        StopCoroutine("UpdateEmoji");
+        StopCoroutine(receivedFollow);
+        CancelInvoke("DisableReceivedEmoji");
         receivedEmoji.SetActive(true);
         receivedEmoji.transform.DOKill();
         receivedEmoji.transform.localScale = Vector3.zero;
         receivedEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
         receivedEmoji.transform.Find("emoji").GetComponent<Image>().sprite = disconnectedSprite;
 
-        StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, true));
+        receivedFollow = StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, true));
     }
 
     public void DisableSentEmoji()

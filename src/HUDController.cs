@@ -101,14 +101,14 @@ public class HUDController : MonoBehaviour
         if (Mathf.RoundToInt(restante) != lastNumber)
         {
             lastNumber = Mathf.RoundToInt(restante);
+            if (lastNumber == 3)
+            {
+                SpecialHabilitiesManager.instance.powerButton.SetActive(false);
+            }
             if (lastNumber == 0)
             {
                 cuentaAtrasLbl.text = "FINISH";
                 AudioManager.instance.PlayClip("hud", "bell");
-            }
-            else if (lastNumber == 3)
-            {
-                SpecialHabilitiesManager.instance.powerButton.SetActive(false);
             }
             else
             {

@@ -638,19 +638,6 @@ public class TerrainBuilder : MonoBehaviour {
 				}
 			}
 
-			if (cubeList [0].rowType == cubeTypes.water && cubeList [0].river != null) {
-				cubeList [0].river.GetComponent<PoolItem> ().Recycle();
-			}
-			if (cubeList [0].rowType == cubeTypes.grass && cubeList [0].ground != null) {
-				cubeList [0].ground.GetComponent<PoolItem> ().Recycle();
-			}
-			if (cubeList [0].mountainLeft != null) {
-				cubeList [0].mountainLeft.GetComponent<PoolItem> ().Recycle();
-			}
-			if (cubeList [0].mountainRight != null) {	
-				cubeList [0].mountainRight.GetComponent<PoolItem> ().Recycle();
-			}
-
 			// Walked from the end so that, if RemoveCreeper drops the entry from currentCreepers,
 			// no creeper is skipped.
 			for (int i = CreeperManager.instance.currentCreepers.Count - 1; i >=0; i--){
@@ -662,6 +649,19 @@ public class TerrainBuilder : MonoBehaviour {
 
 			pc.GetComponent<PoolItem> ().Recycle ();
 		} 
+
+		if (cubeList [0].rowType == cubeTypes.water && cubeList [0].river != null) {
+			cubeList [0].river.GetComponent<PoolItem> ().Recycle();
+		}
+		if (cubeList [0].rowType == cubeTypes.grass && cubeList [0].ground != null) {
+			cubeList [0].ground.GetComponent<PoolItem> ().Recycle();
+		}
+		if (cubeList [0].mountainLeft != null) {
+			cubeList [0].mountainLeft.GetComponent<PoolItem> ().Recycle();
+		}
+		if (cubeList [0].mountainRight != null) {	
+			cubeList [0].mountainRight.GetComponent<PoolItem> ().Recycle();
+		}
 
 		// Every remaining row's cubes get fileIndexInList lowered before row 0 is removed, keeping
 		// it equal to the row's position in cubeList, which CreateFuturisticEnemie uses as an
@@ -921,7 +921,7 @@ public class TerrainBuilder : MonoBehaviour {
 				} else {
 					obstacleProbability = Random.value < treesPercent ? true : false;
 					if (obstacleProbability) {
-						if (rowInfo.climaType == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
+						if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
 							obstacleProbability = false;
 						}
 					} else {

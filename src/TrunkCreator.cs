@@ -128,6 +128,8 @@ public class TrunkCreator : MonoBehaviour
     public void ConvertToFuturistic()
     {
         simulationDistance = 0;
+        // UnFrezee skips futuristic rows, so a freeze ends here.
+        frozen = false;
         row.climaType = TerrainsManager.climaTypes.futuristic;
         if(row.river != null)
         {

@@ -104,8 +104,8 @@ public class ZombieBehaviour : MonoBehaviour {
 		_groundState = CrossyController.CrossyControllerGroundState.None;
 
 		List<CubeObjectInfo> availableCubes = new List<CubeObjectInfo>();
-		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 1].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle));
-		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 2].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle));
+		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 1].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle && c.isFree));
+		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 2].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle && c.isFree));
 
 		// No free type 0 tile without an obstacle in the last two files, so the instance goes back
 		// to the pool and no behaviour coroutine starts.

@@ -169,8 +169,8 @@ public class OnlineTests
 			if (shown.Count == 0 || shown [shown.Count - 1] != text)
 				shown.Add (text);
 		}
-		Assert.Equal (new[] { "", "2", "1", "FINISH" }, shown);
-		Assert.Equal (new[] { "beep", "beep", "bell", "bell" }, heard.FindAll (c => c == "beep" || c == "bell"));
+		Assert.Equal (new[] { "", "3", "2", "1", "FINISH" }, shown);
+		Assert.Equal (new[] { "beep", "beep", "beep", "bell", "bell" }, heard.FindAll (c => c == "beep" || c == "bell"));
 		Assert.False (HUDController.instance.cuentaAtrasLbl.gameObject.activeSelf);
 		Assert.Empty (Engine.Errors);
 	}

@@ -272,7 +272,7 @@ public class PowersTests
 	}
 
 	[Fact]
-	public void AZombieNeverStepsOnWaterOrAnOccupiedCube ()
+	public void AZombieNeverStepsOnWaterOrAnOccupiedCubeNorSpawnsOnOne ()
 	{
 		Start ();
 		CubeObjectInfo start = Cube (Z, 7), up = Cube (Z + 1, 7);
@@ -286,6 +286,13 @@ public class PowersTests
 		up.isFree = true;
 		Assert.True (RunUntil (() => zombie.currentBlockInfo == up, 3));
 		Assert.True (start.isFree && !up.isFree);
+
+		var last = Terrain.cubeList [Terrain.maxFiles - 1].rowCubesList.Concat (Terrain.cubeList [Terrain.maxFiles - 2].rowCubesList).ToList ();
+		CubeObjectInfo free = last.First (c => c.cubeType == 0 && !c.hasObstacle);
+		last.ForEach (c => c.isFree = c == free);
+		ZombieBehaviour spawned = PoolManager.Spawn ("zombie").GetComponent<ZombieBehaviour> ();
+		spawned.Initialize ();
+		Assert.Same (free, spawned.currentBlockInfo);
 		Assert.Empty (Engine.Errors);
 	}
 }
