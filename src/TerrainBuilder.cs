@@ -905,6 +905,8 @@ public class TerrainBuilder : MonoBehaviour {
 			}
 		}
 
+		rowInfo.climaType = TerrainsManager.instance.currentClima;
+
 		for (int i = 0; i < maxRowLength; i++) {
 			bool obstacleProbability = false;
 			bool detailProbability = false;
@@ -921,7 +923,7 @@ public class TerrainBuilder : MonoBehaviour {
 				} else {
 					obstacleProbability = Random.value < treesPercent ? true : false;
 					if (obstacleProbability) {
-						if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
+						if (rowInfo.climaType == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
 							obstacleProbability = false;
 						}
 					} else {
@@ -931,8 +933,6 @@ public class TerrainBuilder : MonoBehaviour {
 					}
 				}
 			}
-
-			rowInfo.climaType = TerrainsManager.instance.currentClima;
 
 			CubeInfo cubeInfo = new CubeInfo (rowType);
 
