@@ -242,7 +242,7 @@ public class EmojisManager : MonoBehaviour
             receivedEmoji.transform.DOScale(Vector3.zero, 0.1f).SetEase(hideEmoji).SetDelay(2.4f);
         }
 
-        StopCoroutine(receivedFollow);
+        if (receivedFollow != null) StopCoroutine(receivedFollow);
         receivedFollow = StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, id == -1));
 
 
@@ -264,7 +264,7 @@ public class EmojisManager : MonoBehaviour
         sentEmoji.transform.localScale = Vector3.zero;
         sentEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
 
-        StopCoroutine(sentFollow);
+        if (sentFollow != null) StopCoroutine(sentFollow);
         sentFollow = StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, false));
        
         OnlineManager.instance.SendEmojiBySocket(id);
@@ -283,7 +283,7 @@ public class EmojisManager : MonoBehaviour
     {
         HideBar();
 
-        StopCoroutine(sentFollow);
+        if (sentFollow != null) StopCoroutine(sentFollow);
         CancelInvoke("DisableSentEmoji");
 
         sentEmoji.SetActive(true);
@@ -307,7 +307,7 @@ public class EmojisManager : MonoBehaviour
         if (OnlineManager.instance.opponentPlayer.died)
             return;
 
-        StopCoroutine(receivedFollow);
+        if (receivedFollow != null) StopCoroutine(receivedFollow);
         CancelInvoke("DisableReceivedEmoji");
         receivedEmoji.SetActive(true);
         receivedEmoji.transform.DOKill();

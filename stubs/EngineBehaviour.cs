@@ -140,7 +140,8 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(Coroutine routine)
 		{
-			if (routine != null && routine.owner == this) routine.Stop();
+			if (routine == null) throw new NullReferenceException("routine is null");
+			if (routine.owner == this) routine.Stop();
 		}
 		public void StopAllCoroutines()
 		{
