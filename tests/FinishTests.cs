@@ -67,7 +67,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job4_FinishShowsItsWidgetsInOrderThenPlayCloses ()
+	public void FinishShowsItsWidgetsInOrderThenPlayCloses ()
 	{
 		Start ();
 		Click ("record");
@@ -111,7 +111,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job7_GiftCountsDownOpensAndStartsTheNextOne ()
+	public void GiftCountsDownOpensAndStartsTheNextOne ()
 	{
 		Start ();
 		MarketController.instance.items.ForEach (i => i.canBuy = false);
@@ -138,7 +138,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job8_ChallengeTaskIsPickedDoneAndRewarded ()
+	public void ChallengeTaskIsPickedDoneAndRewarded ()
 	{
 		Start ();
 		VariablesGenerales.gameType = GameType.Challenge;
@@ -190,7 +190,7 @@ public class FinishTests
 	[Theory]
 	[InlineData (true)]
 	[InlineData (false)]
-	public void Job9_SkinChallengeFromAVideo (bool won)
+	public void SkinChallengeFromAVideo (bool won)
 	{
 		Start ();
 		MarketItemInfo worn = MarketController.instance.selectedItem;
@@ -216,7 +216,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job17_PurchasesFailUnpaidPayWhenPaidAndRestore ()
+	public void PurchasesFailUnpaidPayWhenPaidAndRestore ()
 	{
 		Start ();
 		IAPBoughtWindowCOntroller window = IAPBoughtWindowCOntroller.instance;
@@ -243,7 +243,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job18_RewardedVideosAndTheForcedAdPercent ()
+	public void RewardedVideosAndTheForcedAdPercent ()
 	{
 		Start ();
 		ForcedVideoAdsController forced = ForcedVideoAdsController.instance;
@@ -293,7 +293,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job19_GiftPushAndChestNotices ()
+	public void GiftPushAndChestNotices ()
 	{
 		Start ();
 		PlayerPrefs.SetInt ("videoChestsTaken", 2);
@@ -324,7 +324,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job20_RecordTheRunAndShareIt ()
+	public void RecordTheRunAndShareIt ()
 	{
 		Start ();
 		Assert.Contains ("Buttons: [record]", Look ());
@@ -341,7 +341,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job22_MoreGamesInstallRewardOnceAndRatePrompt ()
+	public void MoreGamesInstallRewardOnceAndRatePrompt ()
 	{
 		Start ();
 		for (int i = 0; i < 20; i++)
@@ -376,7 +376,7 @@ public class FinishTests
 	}
 
 	[Fact]
-	public void Job23_InventoryIsSavedAndLoaded ()
+	public void InventoryIsSavedAndLoaded ()
 	{
 		string path = Path.GetTempFileName ();
 		try {

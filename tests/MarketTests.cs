@@ -53,7 +53,7 @@ public class MarketTests
 	static void Weather (WeatherController.weatherTypes w) => WeatherController.instance.weatherType = w;
 
 	[Fact]
-	public void Job10_DistanceFeatUnlocksItsSkinShowsTheWindowAndSaves ()
+	public void DistanceFeatUnlocksItsSkinShowsTheWindowAndSaves ()
 	{
 		Start ();
 		Scene.Hop ("up");
@@ -215,7 +215,7 @@ public class MarketTests
 	}
 
 	[Fact]
-	public void Job21_SkinEditorPaletteLastColoursDragSizeAndWear ()
+	public void SkinEditorPaletteLastColoursDragSizeAndWear ()
 	{
 		Start ();
 		Scene.Click ("editor");

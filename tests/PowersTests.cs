@@ -88,7 +88,7 @@ public class PowersTests
 	static bool IsHole (CubeObjectInfo cube) => cube.cubeType == TerrainBuilder.cubeTypes.hole;
 
 	[Fact]
-	public void Job11_DeadpoolChargesThroughTreesAndJakeStompsOne ()
+	public void DeadpoolChargesThroughTreesAndJakeStompsOne ()
 	{
 		Start (Scene.DeadpoolSkin, hops: 0);
 		Assert.False (PowerButton.activeSelf);
@@ -120,7 +120,7 @@ public class PowersTests
 	}
 
 	[Fact]
-	public void Job12_ATurretShotAndAMeteorBlastCubesThatGrowBack ()
+	public void ATurretShotAndAMeteorBlastCubesThatGrowBack ()
 	{
 		Start (fromRow: 60);
 		CubeObjectInfo treeCube = Cube (Z + 3, 4), turretCube = Cube (Z + 5, 4);
@@ -152,7 +152,7 @@ public class PowersTests
 	}
 
 	[Fact]
-	public void Job13_ZombiesAndCreepersChaseThePlayerAndAWagonSquashesOne ()
+	public void ZombiesAndCreepersChaseThePlayerAndAWagonSquashesOne ()
 	{
 		StartWithCreatures (TerrainBuilder.terrainTypes.zombie);
 		Assert.True (RunUntil (() => CreeperManager.instance.currentZombies.Count > 0, 3));

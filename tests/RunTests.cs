@@ -55,7 +55,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job1_StartARun ()
+	public void StartARun ()
 	{
 		Start ();
 		Assert.Equal (GameController.GameState.WaitingToStart, State);
@@ -74,7 +74,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job2_HopAndScore ()
+	public void HopAndScore ()
 	{
 		Start ();
 		float cameraZ = Camera.main.transform.position.z;
@@ -91,7 +91,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job3_WagonsDriveOnRailRows ()
+	public void WagonsDriveOnRailRows ()
 	{
 		Start (rails: 1, water: 0, baseRows: 8);
 		Scene.Hop ("up");
@@ -109,7 +109,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job4_AWagonEndsTheRunAndTheFinishShows ()
+	public void AWagonEndsTheRunAndTheFinishShows ()
 	{
 		Start (rails: 1, water: 0, baseRows: 8);
 		Scene.Hop ("up");
@@ -129,7 +129,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job5_RestartFromTheFinish ()
+	public void RestartFromTheFinish ()
 	{
 		Start ();
 		Scene.Hop ("up");
@@ -153,7 +153,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job6_DiamondsAndCagesAddToTheSavedCurrency ()
+	public void DiamondsAndCagesAddToTheSavedCurrency ()
 	{
 		Start ();
 		Scene.Hop ("up");

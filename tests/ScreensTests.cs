@@ -37,7 +37,7 @@ public class ScreensTests
 	static string Label<T> () where T : BannerBase => BannersManager.instance.GetBanner (typeof (T)).GetComponentsInChildren<UnityEngine.UI.Text> ().Last ().text;
 
 	[Fact]
-	public void Job14_QuestProgressCompletionPrizeAndNextQuest ()
+	public void QuestProgressCompletionPrizeAndNextQuest ()
 	{
 		Start ();
 		Assert.True (Missions.tutorial);
@@ -69,7 +69,7 @@ public class ScreensTests
 	}
 
 	[Fact]
-	public void Job15_PauseStopsTheRunAndResumesItOnlyWhilePlaying ()
+	public void PauseStopsTheRunAndResumesItOnlyWhilePlaying ()
 	{
 		Start ();
 		Assert.False (Pause.button.gameObject.activeSelf);
@@ -104,7 +104,7 @@ public class ScreensTests
 	}
 
 	[Fact]
-	public void Job4_TheFinishWindowShowsBesideTheFinishPanels ()
+	public void TheFinishWindowShowsBesideTheFinishPanels ()
 	{
 		Start ();
 		Scene.Hop ("up");
