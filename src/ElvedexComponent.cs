@@ -21,7 +21,7 @@ public class ElvedexComponent : MonoBehaviour {
 
 		if (CrossyController.instance.maxForwardDistance >= (cats.Count + 1) * metersPerCat) {
 			Vector3 last = cats.Count > 0 ? cats [cats.Count - 1].transform.position : transform.position;
-			cats.Add ((GameObject)Instantiate (catPrefab, last, Quaternion.identity));
+			cats.Add (Instantiate (catPrefab, last, Quaternion.identity));
 		}
 
 		Vector3 ahead = transform.position;

@@ -57,7 +57,7 @@ public class GiftWidget : WidgetBehaviour
             {
                 InitializeGift();
             }
-            lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime").ToString());
+            lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime"));
             int l = GetLeftSeconds();
             if (l < giftTimeInSecondsToShowPanel)
             {
@@ -74,7 +74,7 @@ public class GiftWidget : WidgetBehaviour
 
     public void ConfigWindow()
     {
-        lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime").ToString());
+        lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime"));
         Debug.Log("config window");
         int l = GetLeftSeconds();
         NGUITools.SetActive(giftTimerLabel.gameObject, l > 0);
@@ -111,7 +111,7 @@ public class GiftWidget : WidgetBehaviour
 
     public IEnumerator TimerRoutine()
     {
-		lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime").ToString());
+		lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime"));
 		currentSeconds = GetLeftSeconds();
         while (currentSeconds > 0)
         {

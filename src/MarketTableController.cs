@@ -24,7 +24,7 @@ public class MarketTableController : MonoBehaviour {
 
 	void Start(){
 		foreach (MarketItemInfo info in MarketController.instance.items) {
-			MarketItem item = ((GameObject)Instantiate (itemPrefab, table)).GetComponent<MarketItem> ();
+			MarketItem item = Instantiate (itemPrefab, table).GetComponent<MarketItem> ();
 			item.currentInfo = info;
 			item.ShowInfo ();
 			items.Add (item);

@@ -30,7 +30,7 @@ public class PoolManager : MonoBehaviour {
 			if (prefab == null)
 				throw new KeyNotFoundException ("No pool prefab named " + name);
 
-			GameObject go = (GameObject)Instantiate (prefab);
+			GameObject go = Instantiate (prefab);
 			go.name = name;
 			item = go.GetComponent<PoolItem> ();
 			item.trans.parent = instance.transform;

@@ -278,7 +278,7 @@ public class TaskController : MonoBehaviour {
 			yield return new WaitForSeconds(0.5f);
 			// Int Random.Range excludes the upper bound, so 99 gives 89 to 108. Gifts instead give
 			// 100 to 190 in steps of 10.
-			int cant = Random.Range(Mathf.RoundToInt(totalRValue)-10,Mathf.RoundToInt(totalRValue)+10);
+			int cant = Random.Range(totalRValue-10,totalRValue+10);
 			if(takingGift){
 				cant = Random.Range(10,20)*10;
 			}

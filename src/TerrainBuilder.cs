@@ -114,7 +114,7 @@ public class TerrainBuilder : MonoBehaviour {
 			rci.climaType = ri.climaType;
 
 			if (rci.rowType == cubeTypes.rail) {
-				GameObject vc = (GameObject)Instantiate (vehicleCreatorPrefab);
+				GameObject vc = Instantiate (vehicleCreatorPrefab);
 				VehicleCreator vehicleCreator = vc.GetComponent<VehicleCreator> ();
 				rci.vc = vehicleCreator;
 				vehicleCreator.row = rci;
@@ -122,12 +122,12 @@ public class TerrainBuilder : MonoBehaviour {
 				PoolItem river = PoolManager.Spawn("river");
 				rci.river = river.gameObject;
 
-				river.transform.position = new Vector3 (3.8f, -0.25f , (float)lastFarZ);
+				river.transform.position = new Vector3 (3.8f, -0.25f , lastFarZ);
 			
 				rci.waterVel = ri.waterVel;
 				river.GetComponent<AnimateUVs> ().scrollSpeed = -ri.waterVel * 2.2f;
 
-				GameObject tc = (GameObject)Instantiate(trunkCreatorPrefab);
+				GameObject tc = Instantiate (trunkCreatorPrefab);
 				TrunkCreator trunkCreator = river.GetComponent<TrunkCreator> ();
 				rci.tc = trunkCreator;
 				trunkCreator.row = rci;
@@ -472,13 +472,13 @@ public class TerrainBuilder : MonoBehaviour {
 				// In jurassic climate rail rows carry no vehicles. When the third consecutive rail
 				// row appears, one stampede creator is attached to the middle row of the three.
 				if (rci.rowType == cubeTypes.rail && cubeList [cubeList.Count - 2].rowType == cubeTypes.rail && cubeList [cubeList.Count - 3].rowType == cubeTypes.rail) {
-					GameObject ec = (GameObject)Instantiate (estampidaCreatorPrefab);
+					GameObject ec = Instantiate (estampidaCreatorPrefab);
 					EstampidaCreator estampidaCreator = ec.GetComponent<EstampidaCreator> ();
 					cubeList [cubeList.Count - 2].ec = estampidaCreator;
 					estampidaCreator.row = cubeList [cubeList.Count - 2];
 				}
 			} else {
-				GameObject vc = (GameObject)Instantiate (vehicleCreatorPrefab);
+				GameObject vc = Instantiate (vehicleCreatorPrefab);
 				VehicleCreator vehicleCreator = vc.GetComponent<VehicleCreator> ();
 				rci.vc = vehicleCreator;
 				vehicleCreator.row = rci;
@@ -510,7 +510,7 @@ public class TerrainBuilder : MonoBehaviour {
 			
 				river.GetComponent<AnimateUVs> ().scrollSpeed = -vel;
 			}
-			GameObject tc = (GameObject)Instantiate (trunkCreatorPrefab);
+			GameObject tc = Instantiate (trunkCreatorPrefab);
 			TrunkCreator trunkCreator = tc.GetComponent<TrunkCreator> ();
 			rci.tc = trunkCreator;
 			trunkCreator.StartTrunkCreator (rci, vel);

@@ -149,9 +149,9 @@ public class UnlockCharacterController : MonoBehaviour {
 			return;
 		}
 
-		int checkuSkin = 33;
+		int desiredSkin = 33;
 
-		if ( MarketController.instance.selectedItem.id != checkuSkin) {
+		if ( MarketController.instance.selectedItem.id != desiredSkin) {
 
 			return;
 
@@ -242,7 +242,7 @@ public class UnlockCharacterController : MonoBehaviour {
 
 		}
 
-		GameObject temp = (GameObject)Instantiate (MarketController.instance.items [id].characterPrefab);
+		GameObject temp = Instantiate (MarketController.instance.items [id].characterPrefab);
 		instantiatedSkin = temp;
 
 		// Setting transform.parent keeps world scale, so the prefab's local scale is saved and

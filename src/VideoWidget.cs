@@ -163,7 +163,7 @@ public class VideoWidget : WidgetBehaviour {
 
 		}
 
-		currentWidgetSkin = (GameObject)Instantiate (MarketController.instance.items [id].characterPrefab);
+		currentWidgetSkin = Instantiate (MarketController.instance.items [id].characterPrefab);
 
 		Vector3 tempSkin = currentWidgetSkin.transform.localScale;
 
