@@ -36,8 +36,7 @@ public class CameraController : MonoBehaviour {
 			// Covers a fraction of the remaining gap each frame, so the camera slows as it closes
 			// in. At 60 fps with speed 1 that is about 1/60 of the gap. Only z changes.
 			float posZ = Mathf.Lerp(transform.position.z, currentPosition, Time.deltaTime * cameraSpeed); 
-			Vector3 pos = new Vector3 (transform.position.x, transform.position.y, posZ); 
-			transform.position = pos; 
+			transform.position = new Vector3 (transform.position.x, transform.position.y, posZ); 
 			yield return null;
 		}
 	}

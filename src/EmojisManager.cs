@@ -197,9 +197,7 @@ public class EmojisManager : MonoBehaviour
             
 
             // Converted through the HUD camera so the bubble is placed in the 2D HUD space.
-            Vector3 newPosition = HUDController.instance.camera2D.ViewportToWorldPoint(viewportPoint);
-
-            emoji.transform.position = newPosition;
+            emoji.transform.position = HUDController.instance.camera2D.ViewportToWorldPoint(viewportPoint);
 
             yield return null;
         } while (emoji.activeSelf);

@@ -122,8 +122,7 @@ public class FinishController : MonoBehaviour
             currentWidgets.Add(videoWidgets.Find(v => v.GetComponent<VideoWidget>().bonusType == VideoWidget.BonusType.FreeCoins));
             if (currentWidgets.Count <= 2)
             {
-                float rnd = Random.value;
-                if (rnd > 0.5f || MarketController.instance.HasAllSkinsBought())
+                if (Random.value > 0.5f || MarketController.instance.HasAllSkinsBought())
                 {
                     currentWidgets.Add(videoWidgets.Find(v => v.GetComponent<VideoWidget>().bonusType == VideoWidget.BonusType.Challenge));
                 }

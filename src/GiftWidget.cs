@@ -58,8 +58,7 @@ public class GiftWidget : WidgetBehaviour
                 InitializeGift();
             }
             lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime"));
-            int l = GetLeftSeconds();
-            if (l < giftTimeInSecondsToShowPanel)
+            if (GetLeftSeconds() < giftTimeInSecondsToShowPanel)
             {
                 return true;
             }
@@ -76,12 +75,12 @@ public class GiftWidget : WidgetBehaviour
     {
         lastTime = System.DateTime.Parse(PlayerPrefs.GetString("GiftFinishTime"));
         Debug.Log("config window");
-        int l = GetLeftSeconds();
-        NGUITools.SetActive(giftTimerLabel.gameObject, l > 0);
-        NGUITools.SetActive(infoLabel.gameObject, l > 0);
-        NGUITools.SetActive(giftButton, l <= 0);
-        NGUITools.SetActive(takeLabel.gameObject, l <= 0);
-        if (l > 0)
+        int leftSeconds = GetLeftSeconds();
+        NGUITools.SetActive(giftTimerLabel.gameObject, leftSeconds > 0);
+        NGUITools.SetActive(infoLabel.gameObject, leftSeconds > 0);
+        NGUITools.SetActive(giftButton, leftSeconds <= 0);
+        NGUITools.SetActive(takeLabel.gameObject, leftSeconds <= 0);
+        if (leftSeconds > 0)
         {
             StartCoroutine("TimerRoutine");
             StartCoroutine("OpenedBehaviour");

@@ -54,7 +54,7 @@ public class HistoryCurrentQuestBehaviour : MonoBehaviour
         }
         else
         {
-            string description = LocalizationManager.GetTranslation(MissionsManager.instance.GetDescriptionForMission(currentData.type));
+            string localizedText = LocalizationManager.GetTranslation(MissionsManager.instance.GetDescriptionForMission(currentData.type));
             string item = string.Empty;
             if (currentData.type == HistoryQuestType.PICK_UP)
             {
@@ -64,9 +64,9 @@ public class HistoryCurrentQuestBehaviour : MonoBehaviour
                 item = LocalizationManager.GetTranslation(TerrainsManager.instance.GetCurrentTerrainData().platformName); 
             }
 
-            description = description.Replace("*", item);
+            localizedText = localizedText.Replace("*", item);
 
-            this.description.text = description;
+            description.text = localizedText;
         }
     }
 

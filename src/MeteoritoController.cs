@@ -36,11 +36,11 @@ public class MeteoritoController : MonoBehaviour
 		PoolItem item = PoolManager.Spawn("meteorito");
 		item.trans.GetChild(0).GetComponent<MeteoritoBehaviour>().InitMeteorito();
 
-		float min = meteoritosOverLifeTime.Evaluate(PlayersManager.instance.player.currentBlockInfo.z);
+		float meanDelay = meteoritosOverLifeTime.Evaluate(PlayersManager.instance.player.currentBlockInfo.z);
 
 		// A curve value of 8 gives a delay between 3 and 13 s. The clamp stops low curve values
 		// from going negative.
-		nextMeteoritoTime = UnityEngine.Random.Range(min - 5, min + 5);
+		nextMeteoritoTime = UnityEngine.Random.Range(meanDelay - 5, meanDelay + 5);
 		nextMeteoritoTime = Mathf.Clamp(nextMeteoritoTime, 0, 1000);
 	}
 }

@@ -21,12 +21,11 @@ public class MissionsHolder : ScriptableObject
             missions.Clear();
         }
 
-        List<List<MissionData>> temp = new List<List<MissionData>>(); 
+        List<List<MissionData>> missionsByType = new List<List<MissionData>>(); 
 
         foreach(MissionType type in missionTypes)
         {
-            List<MissionData> mission = GenerateMissionsOfType(type);
-            temp.Add(mission);
+            missionsByType.Add(GenerateMissionsOfType(type));
         }
 
         // Builds a round-robin order: mission i of every type comes before mission i+1. With three
@@ -36,7 +35,7 @@ public class MissionsHolder : ScriptableObject
         {
             for(int j = 0; j < missionTypes.Count; j++)
             {
-                missions.Add(temp[j][i]);
+                missions.Add(missionsByType[j][i]);
             }
         }
 

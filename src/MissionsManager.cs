@@ -93,13 +93,13 @@ public class MissionsManager : MonoBehaviour
     {
         // Puts the counter 3% of the screen above the player, converted from the main camera into
         // HUD camera space.
-        var ps = Camera.main.WorldToViewportPoint(PlayersManager.instance.player.transform.position);
-        ps.y += 0.03f;
-        var PositionCamera = HUDController.instance.camera2D.ViewportToWorldPoint(ps);
+        var viewportPoint = Camera.main.WorldToViewportPoint(PlayersManager.instance.player.transform.position);
+        viewportPoint.y += 0.03f;
+        var hudPosition = HUDController.instance.camera2D.ViewportToWorldPoint(viewportPoint);
         PickUpsManager.instance.takeDiamondAnim.transform.GetChild(0).GetComponent<Text>().text = currentAmount.ToString() + "/" + currentMissionData.target.ToString();
 
         PickUpsManager.instance.takeDiamondUI.SetActive(true);
-        PickUpsManager.instance.takeDiamondUI.transform.parent.position = PositionCamera;
+        PickUpsManager.instance.takeDiamondUI.transform.parent.position = hudPosition;
         PickUpsManager.instance.takeDiamondAnim.Stop();
         PickUpsManager.instance.takeDiamondAnim.Play();
         // Cancelling first means a quick second update restarts the hide timer instead of hiding

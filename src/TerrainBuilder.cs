@@ -351,14 +351,14 @@ public class TerrainBuilder : MonoBehaviour {
 			}
 		}
 
-		PoolItem mountain = PoolManager.Spawn (poolName);
-		mountain.trans.position = new Vector3 (-1f, 1.0f, z);
+		PoolItem leftMountain = PoolManager.Spawn (poolName);
+		leftMountain.trans.position = new Vector3 (-1f, 1.0f, z);
 
 		// Stored on the newest row so RecycleRow can return it, which means the row must already
 		// be in cubeList.
-		cubeList [cubeList.Count - 1].mountainLeft = mountain.gameObject;
-		if (mountain.GetComponent<JurassicTreeComponent> ()) {
-			mountain.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [cubeList.Count - 1].climaType == TerrainsManager.climaTypes.jurassic);
+		cubeList [cubeList.Count - 1].mountainLeft = leftMountain.gameObject;
+		if (leftMountain.GetComponent<JurassicTreeComponent> ()) {
+			leftMountain.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [cubeList.Count - 1].climaType == TerrainsManager.climaTypes.jurassic);
 		}
 
 		int position = cubeList.Count - 1;
@@ -388,13 +388,13 @@ public class TerrainBuilder : MonoBehaviour {
 			}
 		}
 
-		PoolItem mountain1 = PoolManager.Spawn (poolName);
+		PoolItem rightMountain = PoolManager.Spawn (poolName);
 
 		// Placed two units past the last column; for example, maxRowLength 9 gives x = 11.
-		mountain1.trans.position = new Vector3 (maxRowLength + 2, -3.0f, z);
-		cubeList [position].mountainRight = mountain1.gameObject;
-		if (mountain1.GetComponent<JurassicTreeComponent> ()) {
-			mountain1.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [position].climaType == TerrainsManager.climaTypes.jurassic);
+		rightMountain.trans.position = new Vector3 (maxRowLength + 2, -3.0f, z);
+		cubeList [position].mountainRight = rightMountain.gameObject;
+		if (rightMountain.GetComponent<JurassicTreeComponent> ()) {
+			rightMountain.GetComponent<JurassicTreeComponent> ().SetTrees (cubeList [position].climaType == TerrainsManager.climaTypes.jurassic);
 		}
 
 	}
@@ -559,7 +559,7 @@ public class TerrainBuilder : MonoBehaviour {
 	}
 
 	public void CreateFuturisticEnemie(){
-		List<CubeObjectInfo> enemies = new List<CubeObjectInfo> ();
+		List<CubeObjectInfo> candidateCubes = new List<CubeObjectInfo> ();
 		// More than five rows keeps fil - 1 non-negative. The last three rows must be futuristic
 		// grass, and the enemy goes on the middle one.
 		if (cubeList.Count > 5) {
@@ -578,27 +578,27 @@ public class TerrainBuilder : MonoBehaviour {
 						&& !cubeList[fil - 1].rowCubesList[pos - 1].hasObstacle && !cubeList[fil - 1].rowCubesList[pos].hasObstacle && !cubeList[fil - 1].rowCubesList[pos + 1].hasObstacle
 						&& !cubeList[fil].rowCubesList[pos - 1].hasObstacle && !cubeList[fil].rowCubesList[pos].hasObstacle && !cubeList[fil].rowCubesList[pos + 1].hasObstacle
 						&& !cubeList[fil + 1].rowCubesList[pos - 1].hasObstacle && !cubeList[fil + 1].rowCubesList[pos].hasObstacle && !cubeList[fil + 1].rowCubesList[pos + 1].hasObstacle){ 
-						enemies.Add (obj);
+						candidateCubes.Add (obj);
 					}
 				}
 
-				foreach(CubeObjectInfo enemie in enemies){
+				foreach(CubeObjectInfo candidate in candidateCubes){
 					// Each candidate has a 3% chance. At most one enemy is placed per call, and
 					// its cube is marked not free.
-					if (enemie.isFree && Random.value > 0.97f) { 
+					if (candidate.isFree && Random.value > 0.97f) { 
 						GameObject obj = PoolManager.Spawn ("FuturisticEnemie").gameObject;
-						obj.transform.position = enemie.transform.position + Vector3.up * 0.5f;
-						enemie.isFree = false;
+						obj.transform.position = candidate.transform.position + Vector3.up * 0.5f;
+						candidate.isFree = false;
 						// Added to the middle row's otherObjects so it is recycled along with that
 						// row.
 						cubeList [cubeList.Count - 2].otherObjects.Add (obj);
-						obj.GetComponent<FuturisticEnemieBehaviour> ().Initialize (enemie);
+						obj.GetComponent<FuturisticEnemieBehaviour> ().Initialize (candidate);
 						break;
 					}
 				}
 
 			}
-			enemies.Clear ();
+			candidateCubes.Clear ();
 		}
 	}
 
@@ -792,8 +792,8 @@ public class TerrainBuilder : MonoBehaviour {
 
 		// The curves are sampled at lastFarZ, the z of the row being built, so difficulty grows
 		// with distance. Water is checked before rail, so when both hit, the row is water.
-		bool waterProbability = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
-		bool railProbability = false;
+		bool isWater = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
+		bool isRail = false;
 
 		// Jurassic rails come in runs of exactly three. After one or two rail rows the next row is
 		// forced to rail with no water; after three, rail is barred and water is rolled again.
@@ -802,39 +802,39 @@ public class TerrainBuilder : MonoBehaviour {
 			if (cubeList [cubeList.Count - 1].rowType == cubeTypes.rail) {
 				if (cubeList[cubeList.Count - 2].rowType == cubeTypes.rail) {
 					if (cubeList[cubeList.Count - 3].rowType == cubeTypes.rail) {
-						railProbability = false;
-						waterProbability = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
+						isRail = false;
+						isWater = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
 					} else {
-						railProbability = true;
-						waterProbability = false;
+						isRail = true;
+						isWater = false;
 					}
 				} else {
-					railProbability = true;
-					waterProbability = false;
+					isRail = true;
+					isWater = false;
 				}
 			}else{
-				railProbability = Random.value < railsDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
+				isRail = Random.value < railsDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
 			}
 		} else if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.futuristic && cubeList.Count > 5) {
-			railProbability = Random.value < 0.1f ? true : false;
-			waterProbability = false;
+			isRail = Random.value < 0.1f ? true : false;
+			isWater = false;
 			if (cubeList [cubeList.Count - 1].rowType == cubeTypes.grass) {
 				if (cubeList [cubeList.Count - 2].rowType == cubeTypes.grass && cubeList [cubeList.Count - 3].rowType == cubeTypes.grass) {
-					waterProbability = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
+					isWater = Random.value < waterDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
 				}
 			} else if (cubeList [cubeList.Count - 1].rowType == cubeTypes.water) {
-				waterProbability = Random.value < 0.6f;
+				isWater = Random.value < 0.6f;
 			}
 
 		} else {
-			railProbability = Random.value < railsDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
+			isRail = Random.value < railsDificultyOverPlayTime.Evaluate (lastFarZ) ? true : false;
 		}
 
 		float waterVel = 0.0f;
 		int dir = 1;
 
 		if (!start) {
-			if (waterProbability) {
+			if (isWater) {
 
 				// Consecutive river rows always alternate direction.
 				if (beforeType == cubeTypes.water) {
@@ -851,7 +851,7 @@ public class TerrainBuilder : MonoBehaviour {
 				waterVel = Random.Range (0.3f + trunksVelocityOverPlayTime.Evaluate (lastFarZ), trunksVelocityOverPlayTime.Evaluate (lastFarZ) + 0.7f);
 			}
 
-			else if (railProbability) {
+			else if (isRail) {
 
 				if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.jurassic) {
 					// A jurassic rail run keeps the previous row's direction, so all three rows
@@ -872,8 +872,8 @@ public class TerrainBuilder : MonoBehaviour {
 		} else {
 			// Start rows are always grass with direction 1, and they still update beforeType and
 			// beforeDir.
-			waterProbability = false;
-			railProbability = false;
+			isWater = false;
+			isRail = false;
 		}
 
 		rowInfo.direction = dir;
@@ -889,7 +889,7 @@ public class TerrainBuilder : MonoBehaviour {
 		// row is not a river, and only if the next climate differs. climaType is read after this,
 		// so the current row already takes the new climate.
 		if (cubeList.Count > 5 && !TaskController.instance.hasMission) {
-			if (!waterProbability && cubeList [cubeList.Count - 1].rowType == cubeTypes.water && cubeList [cubeList.Count - 2].rowType == cubeTypes.water && TerrainsManager.instance.currentClima != TerrainsManager.instance.nextClima) {
+			if (!isWater && cubeList [cubeList.Count - 1].rowType == cubeTypes.water && cubeList [cubeList.Count - 2].rowType == cubeTypes.water && TerrainsManager.instance.currentClima != TerrainsManager.instance.nextClima) {
 				
 				TerrainsManager.instance.OnClimaChange ();
 
@@ -908,28 +908,28 @@ public class TerrainBuilder : MonoBehaviour {
 		rowInfo.climaType = TerrainsManager.instance.currentClima;
 
 		for (int i = 0; i < maxRowLength; i++) {
-			bool obstacleProbability = false;
-			bool detailProbability = false;
+			bool placeObstacle = false;
+			bool placeDetail = false;
 
 			if (rowType == cubeTypes.grass) {
 				// In the starting layout, rows 0 to 2 are filled with obstacles and rows 3 to 10
 				// are left clear.
 				if (start && file < 11) {
 					if (file < 3) {
-						obstacleProbability = true;
+						placeObstacle = true;
 					} else {
-						obstacleProbability = false;
+						placeObstacle = false;
 					}
 				} else {
-					obstacleProbability = Random.value < treesPercent ? true : false;
-					if (obstacleProbability) {
+					placeObstacle = Random.value < treesPercent ? true : false;
+					if (placeObstacle) {
 						if (rowInfo.climaType == TerrainsManager.climaTypes.desierto && Random.value < 0.3f) {
-							obstacleProbability = false;
+							placeObstacle = false;
 						}
 					} else {
 						// Details are rolled only when the obstacle roll missed, so a cube holds
 						// at most one of them.
-						detailProbability = Random.value < groundDetailsPercent ? true : false;
+						placeDetail = Random.value < groundDetailsPercent ? true : false;
 					}
 				}
 			}
@@ -939,8 +939,8 @@ public class TerrainBuilder : MonoBehaviour {
 			rowInfo.waterVel = waterVel;
 
 			cubeInfo.velocity =  waterVel;
-			cubeInfo.hasObstacle = obstacleProbability;
-			cubeInfo.hasDetail = detailProbability;
+			cubeInfo.hasObstacle = placeObstacle;
+			cubeInfo.hasDetail = placeDetail;
 
 			rowInfo.cubesInfo.Add (cubeInfo);
 		}

@@ -19,8 +19,8 @@ public class TriggerCatapult : MonoBehaviour
             // recycled.
             cube1.hasObstacle = false;
             cube2.hasObstacle = false;
-            PoolItem _myPI = PoolManager.Spawn("miniExplosion");
-            _myPI.trans.position = transform.parent.position;
+            PoolItem explosion = PoolManager.Spawn("miniExplosion");
+            explosion.trans.position = transform.parent.position;
             cube1.obstacle.GetComponent<PoolItem>().Recycle();
         }
         if (col.tag == "shoot")
@@ -32,8 +32,8 @@ public class TriggerCatapult : MonoBehaviour
             }
             cube1.hasObstacle = false;
             cube2.hasObstacle = false;
-            PoolItem _myPI = PoolManager.Spawn("miniExplosion");
-            _myPI.trans.position = transform.parent.parent.position;
+            PoolItem explosion = PoolManager.Spawn("miniExplosion");
+            explosion.trans.position = transform.parent.parent.position;
             AudioManager.instance.PlayClip("Characters", "destroyObstacle");
             cube1.obstacle.GetComponent<PoolItem>().Recycle();
         }
@@ -86,12 +86,12 @@ public class TriggerCatapult : MonoBehaviour
         CubeObjectInfo leftCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList - 1, currentBlockInfo.fileIndexInList);
         if (leftCube != null)
             currentExplotionCubes.Add(leftCube);
-        CubeObjectInfo leftTopCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList + 1);
-        if (leftTopCube != null)
-            currentExplotionCubes.Add(leftTopCube);
-        CubeObjectInfo leftBottomCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList - 1);
-        if (leftBottomCube != null)
-            currentExplotionCubes.Add(leftBottomCube);
+        CubeObjectInfo topCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList + 1);
+        if (topCube != null)
+            currentExplotionCubes.Add(topCube);
+        CubeObjectInfo bottomCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList - 1);
+        if (bottomCube != null)
+            currentExplotionCubes.Add(bottomCube);
 
         for (int i = 0; i < currentExplotionCubes.Count; i++)
         {

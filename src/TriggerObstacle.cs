@@ -16,9 +16,9 @@ public class TriggerObstacle : MonoBehaviour {
 			// recycle fails.
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().hasObstacle = false;
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().hasDetail = false;
-			PoolItem _myPI = PoolManager.Spawn("miniExplosion");
+			PoolItem explosion = PoolManager.Spawn("miniExplosion");
 			// Sword hits place the effect one level up; shots place it two levels up.
-			_myPI.trans.position = transform.parent.position;
+			explosion.trans.position = transform.parent.position;
 			TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffectsForCube (transform.parent.parent.parent.GetComponent<CubeObjectInfo> ()));
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().obstacle.GetComponent<PoolItem> ().Recycle();
 			MissionsManager.instance.OnNewObstacleDestroyed();
@@ -32,9 +32,9 @@ public class TriggerObstacle : MonoBehaviour {
             }
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().hasObstacle = false;
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo> ().hasDetail = false;
-			PoolItem _myPI = PoolManager.Spawn ("miniExplosion");
+			PoolItem explosion = PoolManager.Spawn ("miniExplosion");
             AudioManager.instance.PlayClip("Characters", "destroyObstacle");
-            _myPI.trans.position = transform.parent.parent.position;
+            explosion.trans.position = transform.parent.parent.position;
 			TerrainsManager.instance.terrainsMeshes.ForEach (tm => tm.RecycleEffectsForCube (transform.parent.parent.parent.GetComponent<CubeObjectInfo> ()));
 			transform.parent.parent.parent.GetComponent<CubeObjectInfo>().obstacle.GetComponent<PoolItem>().Recycle();
         
@@ -90,12 +90,12 @@ public class TriggerObstacle : MonoBehaviour {
         CubeObjectInfo leftCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList - 1, currentBlockInfo.fileIndexInList);
         if (leftCube != null)
             currentExplotionCubes.Add(leftCube);
-        CubeObjectInfo leftTopCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList + 1);
-        if (leftTopCube != null)
-            currentExplotionCubes.Add(leftTopCube);
-        CubeObjectInfo leftBottomCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList - 1);
-        if (leftBottomCube != null)
-            currentExplotionCubes.Add(leftBottomCube);
+        CubeObjectInfo topCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList + 1);
+        if (topCube != null)
+            currentExplotionCubes.Add(topCube);
+        CubeObjectInfo bottomCube = CheckCubeAvailability(currentBlockInfo.rowIndexInList, currentBlockInfo.fileIndexInList - 1);
+        if (bottomCube != null)
+            currentExplotionCubes.Add(bottomCube);
         for (int i = 0; i < currentExplotionCubes.Count; i++)
         {
             currentExplotionCubes[i].OnCreeperExploded();

@@ -17,7 +17,7 @@ public class TrunkCreator : MonoBehaviour
     public List<TrunkBehaviour> trunksActive;
     private int beforeSizeF;
     private float simulationDistance;
-    public void StartTrunkCreator(RowCubeInfo rci, float velr)
+    public void StartTrunkCreator(RowCubeInfo rci, float velocity)
     {
         // -1 makes the first spawn pick its type at random instead of reusing a pending pick.
         next = -1;
@@ -29,7 +29,7 @@ public class TrunkCreator : MonoBehaviour
             row.river.GetComponent<AnimateUVs>().frozen = false;
         }
         trunksActive = new List<TrunkBehaviour>();
-        vel = velr; 
+        vel = velocity; 
         if(rci.climaType == TerrainsManager.climaTypes.futuristic)
         {
             // Futuristic rows run 1.3 times faster, the same factor that ConvertToFuturistic
@@ -166,23 +166,23 @@ public class TrunkCreator : MonoBehaviour
     public void CreateTrunk(bool startTrunk)
     {
         string trunk =string.Empty;
-        int currentNext = 0;
+        int current = 0;
         if (next == -1)
         {
             // The upper bound is exclusive, giving 0 to 2, so both arrays need at least 3 entries.
-            currentNext = Random.Range(0, 3);
+            current = Random.Range(0, 3);
             if (row.climaType != TerrainsManager.climaTypes.futuristic)
             {
-                trunk = trunks[currentNext];
+                trunk = trunks[current];
             }
             else
             {
-                trunk = futuristicCars[currentNext];
+                trunk = futuristicCars[current];
             }
         }
         else
         {
-            currentNext = next; 
+            current = next; 
             if (row.climaType != TerrainsManager.climaTypes.futuristic)
             {
                 trunk = trunks[next];
@@ -194,39 +194,39 @@ public class TrunkCreator : MonoBehaviour
         }
 
         next = Random.Range(0, 3);
-        PoolItem _myPI = PoolManager.Spawn(trunk);
-        if (_myPI.GetComponent<TerrainElement>())
+        PoolItem trunkItem = PoolManager.Spawn(trunk);
+        if (trunkItem.GetComponent<TerrainElement>())
         {
-            _myPI.GetComponent<TerrainElement>().SetClima(row.climaType);
+            trunkItem.GetComponent<TerrainElement>().SetClima(row.climaType);
             // Each length term is (index + 1) / 2. For current 2, next 0 and vel 2, the gap is
             // (0.5 + 1.5) / 2 = 1 s, plus 0.5 to 1.5 s of random spread.
-            float actualTime = (next + 1f) / 2f;
-            float beforeTime = (currentNext + 1f) / 2f;
-            createInterval = (actualTime + beforeTime) / vel;
+            float nextLength = (next + 1f) / 2f;
+            float currentLength = (current + 1f) / 2f;
+            createInterval = (nextLength + currentLength) / vel;
             createInterval += Random.Range(0.5f, 1.5f);
         }
         else
         {
-            float actualTime = (next + 1f) / 2f;
-            float beforeTime = (currentNext + 1f) / 2f;
-            createInterval = (actualTime + beforeTime) / vel;
+            float nextLength = (next + 1f) / 2f;
+            float currentLength = (current + 1f) / 2f;
+            createInterval = (nextLength + currentLength) / vel;
             createInterval += Random.Range(0.5f, 1.5f);
         }
         // Jurassic logs are 0.9 deep and other non-futuristic logs 0.75. Cars are not scaled;
         // their model is turned to face the row direction instead.
         if (row.climaType == TerrainsManager.climaTypes.jurassic)
         {
-            _myPI.GetComponent<TrunkBehaviour>().SetSize(0.9f);
+            trunkItem.GetComponent<TrunkBehaviour>().SetSize(0.9f);
         }else if(row.climaType != TerrainsManager.climaTypes.futuristic)
         {
-            _myPI.GetComponent<TrunkBehaviour>().SetSize(0.75f);
+            trunkItem.GetComponent<TrunkBehaviour>().SetSize(0.75f);
         }
         else
         {
             if (row.direction > 0)
-                _myPI.transform.GetChild(0).transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+                trunkItem.transform.GetChild(0).transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
             else
-                _myPI.transform.GetChild(0).transform.GetChild(0).eulerAngles = new Vector3(0, 180, 0);
+                trunkItem.transform.GetChild(0).transform.GetChild(0).eulerAngles = new Vector3(0, 180, 0);
         }
         if (startTrunk)
         {
@@ -234,24 +234,24 @@ public class TrunkCreator : MonoBehaviour
             if (row.direction == 1)
             {
                 
-                float actualTime = (next + 1f) / 2f;
-                float beforeTime = (currentNext + 1f) / 2f;
+                float nextLength = (next + 1f) / 2f;
+                float currentLength = (current + 1f) / 2f;
                 float stabilize = Random.Range(1.5f, 2f);
                 // Offsets add up across the 4 start logs. For current 1, next 2 and stabilize 1.5,
                 // the total becomes 1 + 1.5 + 1.5 = 4, and the log lands -4 + 4 + 1.5 = 1.5 units
                 // past cube 0.
-                simulationDistance +=  actualTime + beforeTime + stabilize;
-                _myPI.transform.position = row.rowCubesList[0].gameObject.transform.position + Vector3.up*0.5f - Vector3.right * 4+ Vector3.right*simulationDistance + Vector3.right * stabilize;
-                _myPI.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
+                simulationDistance +=  nextLength + currentLength + stabilize;
+                trunkItem.transform.position = row.rowCubesList[0].gameObject.transform.position + Vector3.up*0.5f - Vector3.right * 4+ Vector3.right*simulationDistance + Vector3.right * stabilize;
+                trunkItem.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
             }
             else
             {
-                float actualTime = (next + 1f) / 2f;
-                float beforeTime = (currentNext + 1f) / 2f;
+                float nextLength = (next + 1f) / 2f;
+                float currentLength = (current + 1f) / 2f;
                 float stabilize = Random.Range(1.5f, 2f);
-                simulationDistance += actualTime + beforeTime + stabilize;
-                _myPI.transform.position = row.rowCubesList[TerrainBuilder.instance.maxRowLength -1].gameObject.transform.position + Vector3.up*0.5f + Vector3.right * 4- Vector3.right * simulationDistance - Vector3.right * stabilize;
-                _myPI.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
+                simulationDistance += nextLength + currentLength + stabilize;
+                trunkItem.transform.position = row.rowCubesList[TerrainBuilder.instance.maxRowLength -1].gameObject.transform.position + Vector3.up*0.5f + Vector3.right * 4- Vector3.right * simulationDistance - Vector3.right * stabilize;
+                trunkItem.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
             }
         }
         else
@@ -259,16 +259,16 @@ public class TrunkCreator : MonoBehaviour
             if (row.direction == 1)
             {
                 // Normal spawns appear 4 units outside the upstream edge.
-                _myPI.transform.position = row.rowCubesList[0].gameObject.transform.position + Vector3.up*0.5f - Vector3.right * 4;
-                _myPI.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
+                trunkItem.transform.position = row.rowCubesList[0].gameObject.transform.position + Vector3.up*0.5f - Vector3.right * 4;
+                trunkItem.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
             }
             else
             {
-                _myPI.transform.position = row.rowCubesList[TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up*0.5f +  Vector3.right * 4;
-                _myPI.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
+                trunkItem.transform.position = row.rowCubesList[TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up*0.5f +  Vector3.right * 4;
+                trunkItem.GetComponent<TrunkBehaviour>().SetValues(row.direction, vel, this);
             }
         }
-        trunksActive.Add(_myPI.GetComponent<TrunkBehaviour>());
+        trunksActive.Add(trunkItem.GetComponent<TrunkBehaviour>());
     }
     public void DeleteFromList(TrunkBehaviour trunk)
     {

@@ -27,13 +27,13 @@ public class TrunkPartBehaviour : MonoBehaviour {
         // just find the closest cube 
         CubeObjectInfo closestCube = null; 
         // Only cubes closer than 100 count. If none qualify, currentCube becomes null.
-        float maxDistance = 100;
+        float closestDistance = 100;
         foreach (var item in parentBehaviour.tCreator.row.rowCubesList)
         {
-            if(Vector3.Distance(transform.position, item.transform.position) < maxDistance)
+            if(Vector3.Distance(transform.position, item.transform.position) < closestDistance)
             {
                 closestCube = item;
-                maxDistance = Vector3.Distance(transform.position, item.transform.position);
+                closestDistance = Vector3.Distance(transform.position, item.transform.position);
             }
         }
         currentCube = closestCube; 

@@ -40,8 +40,8 @@ public class UnlockCharacterController : MonoBehaviour {
 
 	public void UnlockInSHop(int id){
 		// Matches by currentInfo.id, not list position. If no item has this id, Find returns null.
-		MarketItem temp = MarketTableController.instance.items.Find(mItem => mItem.currentInfo.id == id);
-		temp.UnlockItem ();
+		MarketItem item = MarketTableController.instance.items.Find(mItem => mItem.currentInfo.id == id);
+		item.UnlockItem ();
 	}
 
 	public void CloseUnlockWindow(){
@@ -242,25 +242,25 @@ public class UnlockCharacterController : MonoBehaviour {
 
 		}
 
-		GameObject temp = Instantiate (MarketController.instance.items [id].characterPrefab);
-		instantiatedSkin = temp;
+		GameObject preview = Instantiate (MarketController.instance.items [id].characterPrefab);
+		instantiatedSkin = preview;
 
 		// Setting transform.parent keeps world scale, so the prefab's local scale is saved and
 		// restored.
-		Vector3 tempSkin = temp.transform.localScale;
+		Vector3 prefabScale = preview.transform.localScale;
 
-		temp.transform.parent = skinParent;
-		temp.transform.localPosition = Vector3.zero;
-		temp.transform.localScale = tempSkin;
-		temp.transform.localRotation = Quaternion.identity;
+		preview.transform.parent = skinParent;
+		preview.transform.localPosition = Vector3.zero;
+		preview.transform.localScale = prefabScale;
+		preview.transform.localRotation = Quaternion.identity;
 
-		temp.GetComponent<Animation> ().Play ();
+		preview.GetComponent<Animation> ().Play ();
 
 		// Expects the body renderer at child 1. Layer 5 is Unity's UI layer. Renderer.material
 		// gives this object its own material copy, so the shader change affects only the preview.
-		temp.transform.GetChild (1).gameObject.layer = 5;
-		temp.transform.GetChild (1).GetComponent<Renderer> ().material = MarketController.instance.items [id].unlockMaterial;
-		temp.transform.GetChild (1).GetComponent<Renderer> ().material.shader = MarketController.instance.colorShader;
+		preview.transform.GetChild (1).gameObject.layer = 5;
+		preview.transform.GetChild (1).GetComponent<Renderer> ().material = MarketController.instance.items [id].unlockMaterial;
+		preview.transform.GetChild (1).GetComponent<Renderer> ().material.shader = MarketController.instance.colorShader;
 
 	}
 

@@ -98,31 +98,31 @@ public class VehicleCreator : MonoBehaviour {
 		// Same skin index that UnlockCharacterController uses for the leprechaun.
 		int leprechaunIndex = 31;
 
-		PoolItem temp = PoolManager.Spawn ("Wagon");
+		PoolItem wagon = PoolManager.Spawn ("Wagon");
 
-		temp.GetComponent<TerrainElement> ().SetClima (row.climaType);
+		wagon.GetComponent<TerrainElement> ().SetClima (row.climaType);
 		// Every wagon starts with no passenger; only the branches below switch one on.
-		temp.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (false);
+		wagon.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (false);
 
-		temp.GetComponent<WagonBehaviour> ().hasCharacter = false;
-		temp.GetComponent<WagonBehaviour> ().magdalena1.SetActive (false);
-		temp.GetComponent<WagonBehaviour> ().magdalena2.SetActive (false);
+		wagon.GetComponent<WagonBehaviour> ().hasCharacter = false;
+		wagon.GetComponent<WagonBehaviour> ().magdalena1.SetActive (false);
+		wagon.GetComponent<WagonBehaviour> ().magdalena2.SetActive (false);
 
 		if (row.direction == 1) {
 
 			// Spawns 4 units beyond the row's first or last cube so the wagon enters from off the
 			// row.
-			temp.transform.position = row.rowCubesList [0].gameObject.transform.position + Vector3.up - Vector3.right * 4f;
-			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
+			wagon.transform.position = row.rowCubesList [0].gameObject.transform.position + Vector3.up - Vector3.right * 4f;
+			wagon.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 
 		} else {
-			temp.transform.position = row.rowCubesList [TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up + Vector3.right * 4f;
-			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
+			wagon.transform.position = row.rowCubesList [TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up + Vector3.right * 4f;
+			wagon.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 		}
 
 		if (row.climaType == TerrainsManager.climaTypes.infierno) {
 
-			temp.GetComponent<WagonBehaviour> ().SetHalloween ();
+			wagon.GetComponent<WagonBehaviour> ().SetHalloween ();
 
 		} else {
 
@@ -130,11 +130,11 @@ public class VehicleCreator : MonoBehaviour {
 			// character even after it is unlocked; only the hint is skipped then.
 			if (Random.value < leprachonValue && WeatherController.instance.weatherType == WeatherController.weatherTypes.day ) {
 				if (!MarketController.instance.items [leprechaunIndex].unlocked) {
-					UnlockHelperManager.instance.SetUnlockMessage (temp.transform, "Catch me!");
+					UnlockHelperManager.instance.SetUnlockMessage (wagon.transform, "Catch me!");
 				}
 
-				temp.GetComponent<WagonBehaviour> ().hasCharacter = true;
-				temp.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (true);
+				wagon.GetComponent<WagonBehaviour> ().hasCharacter = true;
+				wagon.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (true);
 
 			} else {
 
@@ -142,11 +142,11 @@ public class VehicleCreator : MonoBehaviour {
 
 					if (Random.value > 0.5f) {
 
-						temp.GetComponent<WagonBehaviour> ().magdalena1.SetActive (true);
+						wagon.GetComponent<WagonBehaviour> ().magdalena1.SetActive (true);
 
 					} else {
 
-						temp.GetComponent<WagonBehaviour> ().magdalena2.SetActive (true);
+						wagon.GetComponent<WagonBehaviour> ().magdalena2.SetActive (true);
 
 					}
 
@@ -159,7 +159,7 @@ public class VehicleCreator : MonoBehaviour {
 		// Infierno wagons keep their SetHalloween look.
 		if (row.climaType != TerrainsManager.climaTypes.infierno) {
 
-			temp.GetComponent<WagonBehaviour> ().SetNormal ();
+			wagon.GetComponent<WagonBehaviour> ().SetNormal ();
 
 		}
 
@@ -231,29 +231,29 @@ public class VehicleCreator : MonoBehaviour {
 
 	public GameObject CreateStartWagon(){
 
-		PoolItem temp = PoolManager.Spawn ("Wagon");
+		PoolItem wagon = PoolManager.Spawn ("Wagon");
 		int leprechaunIndex = 31;
 
-		temp.GetComponent<WagonBehaviour> ().lepreChauns.SetActive(false);
-		temp.GetComponent<WagonBehaviour> ().hasCharacter = false;
-		temp.GetComponent<WagonBehaviour> ().magdalena1.SetActive (false);
-		temp.GetComponent<WagonBehaviour> ().magdalena2.SetActive (false);
+		wagon.GetComponent<WagonBehaviour> ().lepreChauns.SetActive(false);
+		wagon.GetComponent<WagonBehaviour> ().hasCharacter = false;
+		wagon.GetComponent<WagonBehaviour> ().magdalena1.SetActive (false);
+		wagon.GetComponent<WagonBehaviour> ().magdalena2.SetActive (false);
 
-		temp.GetComponent<TerrainElement> ().SetClima (row.climaType);
+		wagon.GetComponent<TerrainElement> ().SetClima (row.climaType);
 
 		if (row.direction == 1) {
 
-			temp.transform.position = row.rowCubesList [0].gameObject.transform.position + Vector3.up;
-			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
+			wagon.transform.position = row.rowCubesList [0].gameObject.transform.position + Vector3.up;
+			wagon.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 
 		} else {
-			temp.transform.position = row.rowCubesList [TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up;
-			temp.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
+			wagon.transform.position = row.rowCubesList [TerrainBuilder.instance.maxRowLength - 1].gameObject.transform.position + Vector3.up;
+			wagon.GetComponent<WagonBehaviour> ().SetValues (row.direction, vel);
 		}
 
 		if (row.climaType == TerrainsManager.climaTypes.infierno) {
 
-			temp.GetComponent<WagonBehaviour> ().SetHalloween ();
+			wagon.GetComponent<WagonBehaviour> ().SetHalloween ();
 
 		} else {
 
@@ -261,12 +261,12 @@ public class VehicleCreator : MonoBehaviour {
 
 				if (!MarketController.instance.items [leprechaunIndex].unlocked) {
 
-					UnlockHelperManager.instance.SetUnlockMessage (temp.transform, "Catch me!");
+					UnlockHelperManager.instance.SetUnlockMessage (wagon.transform, "Catch me!");
 
 				}
 
-				temp.GetComponent<WagonBehaviour> ().hasCharacter = true;
-				temp.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (true);
+				wagon.GetComponent<WagonBehaviour> ().hasCharacter = true;
+				wagon.GetComponent<WagonBehaviour> ().lepreChauns.SetActive (true);
 
 			} else {
 
@@ -274,11 +274,11 @@ public class VehicleCreator : MonoBehaviour {
 
 					if (Random.value > 0.5f) {
 
-						temp.GetComponent<WagonBehaviour> ().magdalena1.SetActive (true);
+						wagon.GetComponent<WagonBehaviour> ().magdalena1.SetActive (true);
 
 					} else {
 
-						temp.GetComponent<WagonBehaviour> ().magdalena2.SetActive (true);
+						wagon.GetComponent<WagonBehaviour> ().magdalena2.SetActive (true);
 
 					}
 
@@ -290,11 +290,11 @@ public class VehicleCreator : MonoBehaviour {
 
 		if (row.climaType != TerrainsManager.climaTypes.infierno) {
 
-			temp.GetComponent<WagonBehaviour> ().SetNormal ();
+			wagon.GetComponent<WagonBehaviour> ().SetNormal ();
 
 		}
 
-		return temp.gameObject;
+		return wagon.gameObject;
 
 	}
 

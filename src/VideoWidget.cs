@@ -165,11 +165,11 @@ public class VideoWidget : WidgetBehaviour {
 
 		currentWidgetSkin = Instantiate (MarketController.instance.items [id].characterPrefab);
 
-		Vector3 tempSkin = currentWidgetSkin.transform.localScale;
+		Vector3 prefabScale = currentWidgetSkin.transform.localScale;
 
 		currentWidgetSkin.transform.parent = skinParent;
 		currentWidgetSkin.transform.localPosition = Vector3.zero;
-		currentWidgetSkin.transform.localScale = tempSkin;
+		currentWidgetSkin.transform.localScale = prefabScale;
 		currentWidgetSkin.transform.localRotation = Quaternion.identity;
 
 		if ( currentWidgetSkin.GetComponent<CharacterInformation> ().hasAnim )

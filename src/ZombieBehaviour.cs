@@ -60,10 +60,10 @@ public class ZombieBehaviour : MonoBehaviour {
 		}
 	}
 
-	public CrossyDirectionController.SwipeDirection movingDirection = 0;
+	public CrossyDirectionController.SwipeDirection movingDirection = CrossyDirectionController.SwipeDirection.None;
 
 	public bool rotating = false;
-	public CrossyDirectionController.SwipeDirection lastLookDirection = 0;
+	public CrossyDirectionController.SwipeDirection lastLookDirection = CrossyDirectionController.SwipeDirection.None;
 
 	public CrossyController.CrossyControllerGroundState _groundState;
 
@@ -104,10 +104,10 @@ public class ZombieBehaviour : MonoBehaviour {
 		_groundState = CrossyController.CrossyControllerGroundState.None;
 
 		List<CubeObjectInfo> availableCubes = new List<CubeObjectInfo>();
-		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 1].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle && c.isFree));
-		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 2].rowCubesList.FindAll(c => c.cubeType == 0 && !c.hasObstacle && c.isFree));
+		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 1].rowCubesList.FindAll(c => c.cubeType == TerrainBuilder.cubeTypes.grass && !c.hasObstacle && c.isFree));
+		availableCubes.AddRange(TerrainBuilder.instance.cubeList[TerrainBuilder.instance.maxFiles - 2].rowCubesList.FindAll(c => c.cubeType == TerrainBuilder.cubeTypes.grass && !c.hasObstacle && c.isFree));
 
-		// No free type 0 tile without an obstacle in the last two files, so the instance goes back
+		// No free grass cube without an obstacle in the last two files, so the instance goes back
 		// to the pool and no behaviour coroutine starts.
 		if(availableCubes.Count == 0)
 		{
@@ -521,8 +521,7 @@ public class ZombieBehaviour : MonoBehaviour {
 
 	public bool isInsideLimits(int z, int x)
 	{
-		bool b = z >= 0 && z < TerrainBuilder.instance.maxFiles && x >= 0 && x < TerrainBuilder.instance.maxRowLength;
-		return b;
+		return z >= 0 && z < TerrainBuilder.instance.maxFiles && x >= 0 && x < TerrainBuilder.instance.maxRowLength;
 	}
 
 	/// <summary>
