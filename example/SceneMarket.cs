@@ -65,11 +65,14 @@ public static partial class Scene
 		SectionButtonController normal = MarketSection ("normal", window.transform);
 		SectionButtonController secretSection = MarketSection ("secret", window.transform);
 
-		// Pressed from the main menu, which a run hides; the window lies over the play area like the editor's.
+		// Pressed from the main menu, which a run hides. This window and the editor's lie over the play area:
+		// while either is open, taps reach it, not the swipe reader.
 		GameObject editorWindow = null;
+		void SwipesWhileNoWindowIsOpen () =>
+			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !window.activeSelf && !editorWindow.activeSelf;
 		Buttons ["market"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			window.SetActive (!window.activeSelf);
-			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !window.activeSelf && !editorWindow.activeSelf;
+			SwipesWhileNoWindowIsOpen ();
 			if (window.activeSelf)
 				normal.OnClickSkinTypeButton (normal.gameObject);
 		});
@@ -139,7 +142,7 @@ public static partial class Scene
 			apple.AddComponent<ShinigamiTrigger> ();
 		}
 
-		editorWindow = BuildMarketEditor (root.transform, shader, window);
+		editorWindow = BuildMarketEditor (root.transform, shader, SwipesWhileNoWindowIsOpen);
 		root.SetActive (true);
 
 		AddLook (o => {
@@ -158,7 +161,7 @@ public static partial class Scene
 	}
 
 	/// <summary>The skin editor (the main menu's editor button shows its window), its palette and its buttons.</summary>
-	static GameObject BuildMarketEditor (Transform root, Shader shader, GameObject marketWindow)
+	static GameObject BuildMarketEditor (Transform root, Shader shader, Action swipesWhileNoWindowIsOpen)
 	{
 		GameObject editorObject = Make ("SkinEditor", root);
 		SkinEditor editor = editorObject.AddComponent<SkinEditor> ();
@@ -198,10 +201,9 @@ public static partial class Scene
 		}
 		DragZone dragZone = Make ("DragZone", editorWindow.transform).AddComponent<DragZone> ();
 
-		// The editor's window lies over the play area: while it or the market's is open, taps reach it, not the swipe reader.
 		Buttons ["editor"] = () => MarketPress (MenuManager.instance.menus [0], () => {
 			editorWindow.SetActive (!editorWindow.activeSelf);
-			GameController.instance.GetComponent<CrossyDirectionController> ().enabled = !editorWindow.activeSelf && !marketWindow.activeSelf;
+			swipesWhileNoWindowIsOpen ();
 		});
 		// A tap on a block of the palette, through the screen point the palette camera shows it at.
 		for (int i = 0; i < MarketColours.Length; i++) {
